@@ -1,0 +1,14 @@
+namespace DataSourceRequests
+{
+    internal struct TemplateValueHolder
+    {
+        /// <summary>
+        /// Holds the parameters, data source operation and view name that travel together.
+        /// </summary>
+        public System.Web.UI.WebControls.ParameterCollection Parameters;
+
+        public System.Web.UI.DataSourceOperation Operation;
+
+        public string ViewName;
+    }
+}
