@@ -14,7 +14,7 @@ namespace Belbetix.SmartDBForms.ToolboxControlsInstaller
 {
     [PackageRegistration(UseManagedResourcesOnly = true)]
     [Guid("B1DCAA6A-6138-4b94-A9C1-E46232357362")]
-    [ProvideToolboxItems(111)]
+    [ProvideToolboxItemsAttributeFromConfig]
     [ProvideLoadKey(
         "Standard", 
         "1", 
