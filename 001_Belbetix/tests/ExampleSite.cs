@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Specialized;
+using System.Configuration;
+using System.Data.Common;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -10,14 +12,29 @@ using Xunit;
 namespace Belbetix.Tests
 {
     /// <summary>
-    /// The example site as the README starts it (example/start.sh), on ports of its own, for the
-    /// tests that go through served pages.
+    /// The example site and its database as the README starts them (example/start.sh), for the
+    /// tests that go through served pages or use the database.
     /// </summary>
     public sealed class ExampleSite : IDisposable
     {
         private readonly Process process;
 
         public string Url { get; private set; }
+
+        /// <summary>
+        /// The example's database, from the tests' own configuration.
+        /// </summary>
+        public static readonly ConnectionStringSettings Example;
+
+        /// <summary>
+        /// Under Mono, once System.Web is in use the process's configuration is read as a web
+        /// application's, so the connection string and the provider are read before that.
+        /// </summary>
+        static ExampleSite()
+        {
+            Example = ConfigurationManager.ConnectionStrings["Example"];
+            DbProviderFactories.GetFactory(Example.ProviderName);
+        }
 
         public ExampleSite()
         {
@@ -27,9 +44,6 @@ namespace Belbetix.Tests
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
             };
-            start.EnvironmentVariables["PORT"] = "18080";
-            start.EnvironmentVariables["FCGI_PORT"] = "19000";
-            start.EnvironmentVariables["WORK_DIR"] = Path.Combine(example, ".work", "tests");
             process = Process.Start(start);
             Url = process.StandardOutput.ReadLine();
             if (Url == null)
@@ -46,22 +60,37 @@ namespace Belbetix.Tests
             throw new DirectoryNotFoundException(name);
         }
 
-        public string Get(string page)
+        /// <summary>
+        /// A request of its own, or one of a browser session when cookies are given.
+        /// </summary>
+        private class Client : WebClient
         {
-            using (var client = new WebClient())
+            public CookieContainer Cookies;
+
+            protected override WebRequest GetWebRequest(Uri address)
+            {
+                var request = (HttpWebRequest)base.GetWebRequest(address);
+                request.CookieContainer = Cookies;
+                return request;
+            }
+        }
+
+        public string Get(string page, CookieContainer cookies = null)
+        {
+            using (var client = new Client { Cookies = cookies })
                 return client.DownloadString(Url + page);
         }
 
         /// <summary>
         /// Posts the page back as a browser does: its hidden fields, then the given fields.
         /// </summary>
-        public string PostBack(string page, string html, NameValueCollection fields)
+        public string PostBack(string page, string html, NameValueCollection fields, CookieContainer cookies = null)
         {
             var values = new NameValueCollection();
             foreach (Match hidden in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
                 values[hidden.Groups[1].Value] = WebUtility.HtmlDecode(hidden.Groups[2].Value);
             values.Add(fields);
-            using (var client = new WebClient())
+            using (var client = new Client { Cookies = cookies })
                 return Encoding.UTF8.GetString(client.UploadValues(Url + page, values));
         }
 

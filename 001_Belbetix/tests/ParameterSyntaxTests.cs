@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Belbetix.Tests
 {
+    [Collection("ExampleSite")]
     public class ParameterSyntaxTests
     {
         private static string[] Names(string provider, string sql)

@@ -3,6 +3,7 @@ using Xunit;
 
 namespace Belbetix.Tests
 {
+    [Collection("ExampleSite")]
     public class ToolsTests
     {
         [Fact]

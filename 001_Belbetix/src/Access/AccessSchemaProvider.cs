@@ -119,8 +119,8 @@ namespace Access
                                     }
                                     else
                                     {
-                                        wTcky8BpQRXr3HTuEH.ColumnKey columnKey =
-                                            new wTcky8BpQRXr3HTuEH.ColumnKey(columnName,
+                                        Metadata.Keys.ColumnKey columnKey =
+                                            new Metadata.Keys.ColumnKey(columnName,
                                             baseTableName, baseSchemaName);
                                         dataColumn = (DataColumn)columnsHashtable[
                                             columnKey];

@@ -27,6 +27,7 @@ using SearchPanelDialogs;
 using SmartDataSourceDesign;
 using TypeConverters;
 using WebHelpers;
+using DoNotObfuscate = global::Belbetix.DotNetObfuscation.DoNotObfuscateAttribute;
 #endregion
 
 namespace DataSourceDesign
@@ -161,7 +162,7 @@ namespace DataSourceDesign
                     command.Parameters.Add(designParam);
                 }
 
-                GetDataSource().GetDefaultView().FillSchema(schemaTable, connection, command, factory, true);
+                GetDataSource().GetDefaultView().LoadSchema(schemaTable, connection, command, factory, true);
 
                 // get original schema as reference for equivalence
                 IDataSourceViewSchema originalSchema = DefaultDesignerDataSourceView.GetSchema(false);

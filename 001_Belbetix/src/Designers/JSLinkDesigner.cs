@@ -14,6 +14,7 @@ using Belbetix.SmartDBForms.DataSource;
 using Belbetix.SmartDBForms.Templates;
 using WebHelpers;
 using DataAccess;
+using DoNotObfuscate = global::Belbetix.DotNetObfuscation.DoNotObfuscateAttribute;
 namespace Designers
 {
 /// <summary>

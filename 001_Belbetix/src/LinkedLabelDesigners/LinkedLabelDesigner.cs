@@ -1,4 +1,5 @@
 namespace LinkedLabelDesigners {
+    using DoNotObfuscate = global::Belbetix.DotNetObfuscation.DoNotObfuscateAttribute;
     using System;
     using System.Collections;
     using System.Drawing.Design;

@@ -14,9 +14,9 @@ using DataAccess;
 using ProviderSyntax;
 using SchemaUtilities;
 using WebHelpers;
-using WDPCtoOjBq7smFrFdr;
+using DataSourceDesign;
 using ndZw1l4WlOQ1hkU3k6Q;
-using wTcky8BpQRXr3HTuEH;
+using Metadata.Keys;
 
 namespace SchemaGeneration {
     /// <summary>
@@ -55,7 +55,7 @@ namespace SchemaGeneration {
             if (this.dbConnection == null) {
                 throw new ApplicationException("Could not retrieve database connection for '" + this.connection.ConnectionString + "'");
             }
-            this.dbFactory = DataSourceDesigner.oQ4nWKWeJ(this.connection.ProviderName);
+            this.dbFactory = DataSourceDesigner.GetProviderFactory(this.connection.ProviderName);
             if (this.dbFactory == null) {
                 throw new ApplicationException("Could not retrieve Database Provider Factory for '" + this.connection.ProviderName + "'");
             }
@@ -101,7 +101,7 @@ namespace SchemaGeneration {
             }
             DataSet schemaDataSet = new DataSet();
             schemaDataSet.EnforceConstraints = false;
-            DataTable tableSchema = schemaDataSet.Tables.Add(AboutBoxHelper.MqWrlK4FD);
+            DataTable tableSchema = schemaDataSet.Tables.Add(AboutBoxHelper.ResultTableName);
             DataTable providerSchemaTable;
             // SchemaOnly with KeyInfo returns column metadata, including base table, base column
             // and key flags, without reading any rows.

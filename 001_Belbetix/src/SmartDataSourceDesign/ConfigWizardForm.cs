@@ -25,7 +25,7 @@ namespace SmartDataSourceDesign
     {
         private IServiceProvider serviceProvider;
         private IDataEnvironment dataEnvironment;
-        private WDPCtoOjBq7smFrFdr.DataSourceDesigner designer;
+        private DataSourceDesign.DataSourceDesigner designer;
         private SmartDataSource dataSource;
         private IUIService uiService;
         private bool conflictDetection;
@@ -86,7 +86,7 @@ namespace SmartDataSourceDesign
                         found = true;
                         break;
                     }
-                    else if (!connectionFromItem.IsConfigured && WDPCtoOjBq7smFrFdr.DataSourceDesigner.AJwNxYwZv(connection, connectionFromItem))
+                    else if (!connectionFromItem.IsConfigured && DataSourceDesign.DataSourceDesigner.AreConnectionsEqual(connection, connectionFromItem))
                     {
                         //Found it
                         this.listConnections.SelectedItem = item;
@@ -367,7 +367,7 @@ namespace SmartDataSourceDesign
                 // A null result clears that editor, so no command generated earlier is left
                 // behind.
                 if (cmd != null)
-                    this.sqlUpdateQueryEditorUserControl1.SetCommand(cmd.CommandText(), cmd.Parameters());
+                    this.sqlUpdateQueryEditorUserControl1.SetCommand(cmd.CommandText, cmd.Parameters);
                 else
                 {
                     //Clear the previous ones
@@ -376,7 +376,7 @@ namespace SmartDataSourceDesign
 
                 cmd = cmdGenerator.GenerateInsertCommand(sqlWizard.HdUPqnIt5(), sqlWizard.qqwDC7aKL());
                 if (cmd != null)
-                    this.sqlInsertQueryEditorUserControl1.SetCommand(cmd.CommandText(), cmd.Parameters());
+                    this.sqlInsertQueryEditorUserControl1.SetCommand(cmd.CommandText, cmd.Parameters);
                 else
                 {
                     //Clear the previous ones
@@ -384,7 +384,7 @@ namespace SmartDataSourceDesign
                 }
                 cmd = cmdGenerator.GenerateDeleteCommand(sqlWizard.HdUPqnIt5(), sqlWizard.qqwDC7aKL());
                 if (cmd != null)
-                    this.sqlDeleteQueryEditorUserControl1.SetCommand(cmd.CommandText(), cmd.Parameters());
+                    this.sqlDeleteQueryEditorUserControl1.SetCommand(cmd.CommandText, cmd.Parameters);
                 else
                 {
                     //Clear the previous ones
@@ -456,13 +456,13 @@ namespace SmartDataSourceDesign
         /// lays them out. LoadFilter needs the filter controls. PopulateConnections comes after the
         /// UI is built because selecting a connection raises SelectedIndexChanged.
         /// </summary>
-        public ConfigWizardForm(IServiceProvider serviceProvider, IDataEnvironment dataEnvironment, WDPCtoOjBq7smFrFdr.DataSourceDesigner designer)
+        public ConfigWizardForm(IServiceProvider serviceProvider, IDataEnvironment dataEnvironment, DataSourceDesign.DataSourceDesigner designer)
         {
             this.serviceProvider = serviceProvider;
             this.dataEnvironment = dataEnvironment;
 
             this.designer = designer;
-            this.dataSource = designer.HP2FOESn9();
+            this.dataSource = designer.GetDataSource();
 
             this.uiService = (IUIService)this.serviceProvider.GetService(typeof(IUIService));
 

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Text;
 using System.Collections.Generic;
 using Belbetix.SmartDBForms;
+using Metadata.Keys;
 
 namespace SqlServer
 {

@@ -5,6 +5,7 @@ using System.ComponentModel.Design;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing.Design;
+using DoNotObfuscate = global::Belbetix.DotNetObfuscation.DoNotObfuscateAttribute;
 
 namespace TemplateHolderDesigners
 {

@@ -1,4 +1,5 @@
 namespace TemplatesDesigners {
+    using DoNotObfuscate = global::Belbetix.DotNetObfuscation.DoNotObfuscateAttribute;
     using System;
     using System.ComponentModel;
     using System.ComponentModel.Design;

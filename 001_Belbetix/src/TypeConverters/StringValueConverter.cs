@@ -5,7 +5,7 @@ using System.Drawing.Design;
 namespace TypeConverters
 {
     /// <summary>
-    /// Shows a TemplateValueHolder as its Value; any other value, null included, shows as an empty
+    /// Shows a TemplateValueHolder as its ViewName (the command text); any other value, null included, shows as an empty
     /// string.
     /// </summary>
     internal class StringValueConverter:
@@ -20,9 +20,9 @@ namespace TypeConverters
         {
             if (destinationType == typeof(string))
             {
-                if (value is XSNDYWfJsAK9fXutrD.TemplateValueHolder)
+                if (value is DataSourceRequests.TemplateValueHolder)
                 {
-                    return ((XSNDYWfJsAK9fXutrD.TemplateValueHolder)value).Value;
+                    return ((DataSourceRequests.TemplateValueHolder)value).ViewName;
                 }
                 return string.Empty;
             }

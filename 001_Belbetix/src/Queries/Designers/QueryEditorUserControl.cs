@@ -1,5 +1,7 @@
 #region Using directives
 
+using DataSourceDesign;
+
 using ProviderSyntax;
 
 using System;

@@ -33,6 +33,7 @@ using WebHelpers;
 using Control = System.Web.UI.Control;
 
 using ControlDesigner = System.Web.UI.Design.ControlDesigner;
+using DoNotObfuscate = global::Belbetix.DotNetObfuscation.DoNotObfuscateAttribute;
 
 #endregion
 

@@ -178,7 +178,7 @@ namespace Belbetix.SmartDBForms.Configuration
 		{
 			// The "as" cast yields null when the section is absent or is of another type, and both
 			// cases lead to the default.
-			SettingsSection smartDBforms = WebConfigurationManager.GetWebApplicationSection(WebHelper.SmartFormsGroupName) as SettingsSection;
+			SettingsSection smartDBforms = WebConfigurationManager.GetWebApplicationSection(WebHelper.ConfigSectionName) as SettingsSection;
 
 			if (smartDBforms == null)
 			{

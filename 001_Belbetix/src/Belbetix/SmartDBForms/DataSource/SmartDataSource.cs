@@ -24,7 +24,7 @@ namespace Belbetix.SmartDBForms.DataSource
     /// </summary>
     [
     Description("The data source control which provides data to SmartDBView."),
-    Designer(typeof(WDPCtoOjBq7smFrFdr.DataSourceDesigner)),
+    Designer(typeof(DataSourceDesign.DataSourceDesigner)),
     ParseChildren(true),
     PersistChildren(false),
     ToolboxData("<{0}:SmartDataSource runat=server></{0}:SmartDataSource>")
@@ -118,7 +118,7 @@ namespace Belbetix.SmartDBForms.DataSource
                 // changed values are allowed to trigger rebinding.
                 if (!isPostBack)
                 {
-                    GetDefaultView()._bindingSuspended = true;
+                    GetDefaultView().suppressViewChanged = true;
                 }
 
                 SelectParameters.UpdateValues(Context, (Control)this);
@@ -128,7 +128,7 @@ namespace Belbetix.SmartDBForms.DataSource
                 // is never left set.
                 if (!isPostBack)
                 {
-                    GetDefaultView()._bindingSuspended = false;
+                    GetDefaultView().suppressViewChanged = false;
                 }
             }
         }
@@ -654,10 +654,10 @@ namespace Belbetix.SmartDBForms.DataSource
         internal StringCollection CreateColumnNameCollection()
         {
             // Compares names exactly, so "Id" and "ID" are both kept. Empty or null names are
-            // skipped. Reading the _dataKeyNames field directly, rather than the DataKeyNames
+            // skipped. Reading the dataKeyNameItems field directly, rather than the DataKeyNames
             // property, may avoid creating the collection.
             StringCollection columnNames = new StringCollection();
-            NameItemCollection<ColumnItem> keyColumns = GetDefaultView()._dataKeyNames;
+            NameItemCollection<ColumnItem> keyColumns = GetDefaultView().dataKeyNameItems;
             if (keyColumns != null && keyColumns.Count > 0)
             {
                 foreach (ColumnItem column in keyColumns)

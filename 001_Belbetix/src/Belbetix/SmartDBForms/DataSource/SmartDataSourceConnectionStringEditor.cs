@@ -10,6 +10,7 @@ using System.ComponentModel.Design.Data;
 using System.Web.UI;
 using System.Web.UI.Design;
 using System.Web.Compilation;
+using DoNotObfuscate = global::Belbetix.DotNetObfuscation.DoNotObfuscateAttribute;
 
 namespace Belbetix.SmartDBForms.DataSource
 {

@@ -18,6 +18,8 @@ using ProviderSyntax;
 using WebHelpers;
 using SchemaUtilities;
 using DataAccess;
+using Metadata.Keys;
+using ndZw1l4WlOQ1hkU3k6Q;
 
 namespace Belbetix.SmartDBForms.DataSource
 {
@@ -717,7 +719,7 @@ namespace Belbetix.SmartDBForms.DataSource
 				// Constraints are switched off so the keys and constraints that FillSchema adds to
 				// the table are not enforced while Fill loads the rows.
 				dataSet.EnforceConstraints = false;
-				DataTable table = dataSet.Tables.Add(AboutBoxHelper.DefaultTableName);
+				DataTable table = dataSet.Tables.Add(AboutBoxHelper.ResultTableName);
 				// The schema is loaded into the table before Fill, so field schemas, captions and
 				// FK data are in place when the rows arrive.
 				LoadSchema(table, connection, command, m_owner.GetProviderFactory(), false);
@@ -875,7 +877,7 @@ namespace Belbetix.SmartDBForms.DataSource
 				fieldSchema.SetCaptionOverride(eventArgs.Caption);
 				fieldSchema.SetCaptionKey(eventArgs.CaptionResID);
 				fieldSchema.SetDescriptionOverride(eventArgs.Description);
-				fieldSchema.SetDescriptionKey(eventArgs.DescriptionResID);
+				fieldSchema.SetLocalizedDescriptionKeyInternalUseOnly(eventArgs.DescriptionResID);
 
 				if (!string.IsNullOrEmpty(baseColumnName))
 				{

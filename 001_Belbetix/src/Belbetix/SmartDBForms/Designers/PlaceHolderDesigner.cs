@@ -14,6 +14,7 @@ using System.Web.UI.Design;
 using Belbetix.SmartDBForms.Templates;
 using TemplatesDesigners;
 using WebHelpers;
+using DoNotObfuscate = global::Belbetix.DotNetObfuscation.DoNotObfuscateAttribute;
 
 
 namespace Belbetix.SmartDBForms.Designers
