@@ -1,5 +1,6 @@
 #!/bin/bash
-# Starts the example site: builds the library, fills the site's bin/, starts MariaDB (its data
+# Starts the example site: builds the library, fills the site's bin/ and copies the library's
+# templates storage into it, starts MariaDB (its data
 # folder under the work folder, on 127.0.0.1) and loads schema.sql, starts fastcgi-mono-server4
 # behind nginx on 127.0.0.1, waits for the first HTTP 200 and prints the URL. The servers run
 # until this script is stopped (Ctrl-C or SIGTERM), which stops them by their PIDs. PORT,
@@ -16,8 +17,9 @@ db=$work/mariadb
 export MONO_IOMAP=all
 
 dotnet build "$here/../src/Belbetix.csproj" -c Release -nologo -v q -o "$work/build" >&2
-mkdir -p "$site/bin" "$work/tmp"
+mkdir -p "$site/bin" "$site/smartDBtemplates" "$work/tmp"
 cp "$work/build/"*.dll "$site/bin/"
+cp "$here/../src/smartDBtemplates/"*.ascx "$site/smartDBtemplates/"
 
 sed -e "s|@PORT@|$port|; s|@FCGI_PORT@|$fcgi_port|; s|@SITE@|$site|" "$here/nginx.conf" > "$work/nginx.conf"
 

@@ -51,19 +51,6 @@ namespace Belbetix.Tests
         }
 
         [Fact]
-        public void TheExamplePageListsAndSearchesTheProducts()
-        {
-            string page = site.Get("Default.aspx");
-            Assert.Contains("Road Atlas", page);
-            Assert.Contains("Chess Set", page);
-
-            string found = site.PostBack("Default.aspx", page, new NameValueCollection { { "SearchText", "Atlas" }, { "SearchButton", "Search" } });
-
-            Assert.Contains("Road Atlas", found);
-            Assert.DoesNotContain("Chess Set", found);
-        }
-
-        [Fact]
         public void SelectParametersReachTheCommand()
         {
             var source = Products("WHERE category_id = @category");
@@ -195,22 +182,24 @@ namespace Belbetix.Tests
             Assert.Equal(new[] { "Books", "Music", "Games" }, categories.Rows.Cast<DataRow>().Select(row => (string)row[DbHelper.CaptionColumnName]).ToArray());
             Assert.Equal("Books", table.Rows[0].GetParentRow(category.FKDataRelation)[DbHelper.CaptionColumnName]);
             Assert.Null(DbHelper.TryGetFieldSchema(table.Columns["name"]).FKDataRelation);
+            Assert.Equal("price", DbHelper.TryGetFieldSchema(table.Columns["price"]).Caption);
         }
 
         [Fact]
         public void CachedRowsLastForTheSession()
         {
             var session = new CookieContainer();
-            Assert.Contains(">Games</option>", site.Get("Default.aspx", session));
-            Scalar("UPDATE categories SET name = 'Toys' WHERE id = 3");
+            Func<string, string> categoryView = page => page.Substring(page.IndexOf("id=\"CategoryView\""));
+            Assert.Contains("Books", categoryView(site.Get("Default.aspx", session)));
+            Scalar("UPDATE categories SET name = 'Novels' WHERE id = 1");
             try
             {
-                Assert.Contains(">Games</option>", site.Get("Default.aspx", session));
-                Assert.Contains(">Toys</option>", site.Get("Default.aspx"));
+                Assert.Contains("Books", categoryView(site.Get("Default.aspx", session)));
+                Assert.Contains("Novels", categoryView(site.Get("Default.aspx")));
             }
             finally
             {
-                Scalar("UPDATE categories SET name = 'Games' WHERE id = 3");
+                Scalar("UPDATE categories SET name = 'Books' WHERE id = 1");
             }
         }
     }

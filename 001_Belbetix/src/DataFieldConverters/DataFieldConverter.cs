@@ -71,12 +71,12 @@ namespace DataFieldConverters {
             if (context != null)
             {
                 // Get the control instance we're working with
-                XVCDU7DYrKM6I85vgk.ControlDesignerBase.DesignerProxy control = context.Instance as XVCDU7DYrKM6I85vgk.ControlDesignerBase.DesignerProxy;
+                Design.DataSource.ControlDesignerBase.DesignerProxy control = context.Instance as Design.DataSource.ControlDesignerBase.DesignerProxy;
 
                 // Get the design mode host from this control
-                if (control.VIOpyX5jd().Component != null)
+                if (control.GetDesigner().Component != null)
                 {
-                    IComponent component = control.VIOpyX5jd().Component;
+                    IComponent component = control.GetDesigner().Component;
                     if (component.Site != null)
                     {
                         // Get the iDesignerHost from the control

@@ -13,3 +13,12 @@ using System.Web.UI;
 [assembly: WebResource("Belbetix.CustomControls.ArrForward.gif", "image/gif")]
 [assembly: WebResource("Belbetix.CustomControls.ArrUp.gif", "image/gif")]
 [assembly: WebResource("Belbetix.CustomControls.ArrDown.gif", "image/gif")]
+
+// Design-time art, served through WebHelper.GetResourceUrl.
+[assembly: WebResource("DBControlBackground.gif", "image/gif")]
+[assembly: WebResource("HeaderBackground.gif", "image/gif")]
+[assembly: WebResource("BigHeaderBackground.gif", "image/gif")]
+[assembly: WebResource("Belbetix.SmartDBForms.SmartDBControl.gif", "image/gif")]
+[assembly: WebResource("Belbetix.SmartDBForms.SmartDBLabel.gif", "image/gif")]
+[assembly: WebResource("Belbetix.SmartDBForms.SmartDBLinkedLabel.gif", "image/gif")]
+[assembly: WebResource("Belbetix.SmartDBForms.Templates.TemplateHolder.gif", "image/gif")]

@@ -11,7 +11,7 @@ namespace SmartDBControlDesigners {
     /// Designer for SmartDBControl that adds the show-label and detach-label smart-tag items after
     /// the inherited ones.
     /// </summary>
-    internal class SmartDBControlDesigner : XVCDU7DYrKM6I85vgk.ControlDesignerBase
+    internal class SmartDBControlDesigner : Design.DataSource.ControlDesignerBase
     {
         public override DesignerActionListCollection ActionLists
         {

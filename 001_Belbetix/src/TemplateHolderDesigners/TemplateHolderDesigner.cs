@@ -73,7 +73,7 @@ namespace TemplateHolderDesigners
             attrs = new Attribute[1]
                 {
                     new TypeConverterAttribute(
-                        typeof(x8SdKW4nT0rtMbdBi8l.LabelTemplateIDConverter)
+                        typeof(Metadata.Labels.LabelTemplateIDConverter)
                     )
                 };
             propertyDescriptor = TypeDescriptor.CreateProperty(GetType(),
@@ -121,7 +121,7 @@ namespace TemplateHolderDesigners
             {
                 // As with the layout ID, the default label text maps to an empty string.
                 if (value == 
-                    x8SdKW4nT0rtMbdBi8l.LabelTemplateIDConverter.DefaultLabelText)
+                    Metadata.Labels.LabelTemplateIDConverter.OwnLabelText)
                 {
                     value = string.Empty;
                 }
@@ -228,7 +228,7 @@ namespace TemplateHolderDesigners
                 }
             }
             [TypeConverter(
-                typeof(x8SdKW4nT0rtMbdBi8l.LabelTemplateIDConverter)
+                typeof(Metadata.Labels.LabelTemplateIDConverter)
             )]
             [DoNotObfuscate]
             public string LabelTemplateID

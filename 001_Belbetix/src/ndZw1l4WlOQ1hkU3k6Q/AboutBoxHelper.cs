@@ -82,6 +82,42 @@ namespace ndZw1l4WlOQ1hkU3k6Q
         }
 
         /// <summary>
+        /// The TemplateHolders of the templates user control that the web application's
+        /// web.config names, by ID: the templates a control's TemplateID can name.
+        /// </summary>
+        public static IDictionary GetTemplateControls(IComponent component)
+        {
+            Hashtable holders = new Hashtable();
+            IWebApplication webApplication = component.Site == null ? null : (IWebApplication)component.Site.GetService(typeof(IWebApplication));
+            IDesignerHost host = component.Site == null ? null : (IDesignerHost)component.Site.GetService(typeof(IDesignerHost));
+            if (webApplication == null || host == null)
+            {
+                return holders;
+            }
+            System.Configuration.Configuration config = webApplication.OpenWebConfiguration(true);
+            string location = Belbetix.SmartDBForms.Configuration.SettingsSection.GetTemplatesLocation(
+                config == null ? null : config.GetSection(WebHelper.ConfigSectionName));
+            IDocumentProjectItem templates = webApplication.GetProjectItemFromUrl(location) as IDocumentProjectItem;
+            if (templates == null)
+            {
+                return holders;
+            }
+            string markup;
+            using (System.IO.StreamReader reader = new System.IO.StreamReader(templates.GetContents()))
+            {
+                markup = reader.ReadToEnd();
+            }
+            foreach (System.Web.UI.Control control in ControlParser.ParseControls(host, markup))
+            {
+                if (control is Belbetix.SmartDBForms.Templates.TemplateHolder && !string.IsNullOrEmpty(control.ID))
+                {
+                    holders[control.ID] = control;
+                }
+            }
+            return holders;
+        }
+
+        /// <summary>
         /// The schema of the public properties of a type, as data-binding expressions see them.
         /// </summary>
         public class DataBindingSchema : IDataSourceViewSchema

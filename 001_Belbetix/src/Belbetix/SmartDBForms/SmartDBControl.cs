@@ -209,7 +209,7 @@ namespace Belbetix.SmartDBForms
             
 			//when we know that data has been bound we must set up the
 			//the provider values
-			ProvidedValues = DataItem.PrimaryKeys;
+			ProvidedValues = DataBindItem.PrimaryKeys;
 		}
 		#endregion
 
@@ -223,9 +223,9 @@ namespace Belbetix.SmartDBForms
             // A null template creates no children and leaves the linked label templates untouched.
             if (template != null)
 			{
-				// This passes ForceControlReadOnly and ForceReadonlyInEdit as separate arguments,
-				// but both read forceReadonlyInEdit. The insert pair likewise both read
-				// forceReadonlyInInsert.
+				// ForceControlReadOnly (the field's own rule, set in DataItemReady) and
+				// ForceReadonlyInEdit (the page's setting) are passed as separate arguments; the
+				// insert pair likewise.
 				template.InstantiateIn(this,ShowLabel,CurrentMode,ForceControlReadOnly,ForceControlReadOnlyInInsert,ForceReadonlyInEdit,ForceReadonlyInInsert);
                 ChangeLinkedLabelTemplates(template);
 			}
@@ -242,8 +242,8 @@ namespace Belbetix.SmartDBForms
 		/// </summary>
 		internal override void DataItemReady()
 		{
-            ForceControlReadOnly = DataItem.IsKey;
-            ForceControlReadOnlyInInsert = DataItem.IsReadOnly;
+            ForceControlReadOnly = DataBindItem.IsKey;
+            ForceControlReadOnlyInInsert = DataBindItem.IsReadOnly;
             base.DataItemReady();
 		}
         

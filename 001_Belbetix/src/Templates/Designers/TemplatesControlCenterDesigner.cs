@@ -30,6 +30,8 @@ using System.Windows.Forms.Design;
 
 using WebHelpers;
 
+using ndZw1l4WlOQ1hkU3k6Q;
+
 using Control = System.Web.UI.Control;
 
 using ControlDesigner = System.Web.UI.Design.ControlDesigner;
@@ -390,18 +392,18 @@ namespace Templates.Designers
             {
                 // A section that fails to load or cast (wrong type or malformed) is removed and
                 // then recreated empty below. Its previous settings are lost on the next save.
-                settings_section = (SettingsSection)web_config.Sections[WebHelper.SectionName];
+                settings_section = (SettingsSection)web_config.Sections[WebHelper.ConfigSectionName];
             }
             catch (Exception)
             {
-                web_config.Sections.Remove(WebHelper.SectionName);
+                web_config.Sections.Remove(WebHelper.ConfigSectionName);
             }
 
             if (settings_section == null)
             {
                 settings_section = new SettingsSection();
 
-                web_config.Sections.Add(WebHelper.SectionName, settings_section);
+                web_config.Sections.Add(WebHelper.ConfigSectionName, settings_section);
             }
 
             webConfig = web_config;
@@ -435,11 +437,11 @@ namespace Templates.Designers
 
             try
             {
-                configSection = cfg.Sections[WebHelper.SectionName];
+                configSection = cfg.Sections[WebHelper.ConfigSectionName];
             }
             catch (Exception ex)
             {
-                throw new ApplicationException("Could not retrieve the " + WebHelper.SectionName + " section.\n" + ex.Message, ex);
+                throw new ApplicationException("Could not retrieve the " + WebHelper.ConfigSectionName + " section.\n" + ex.Message, ex);
             }
 
             return configSection;
@@ -678,7 +680,7 @@ namespace Templates.Designers
             [DoNotObfuscate]
             public void ShowAboutBox()
             {
-                AboutBoxHelper.ShowInDesignMode(_designer.Component);
+                AboutBoxHelper.ShowAboutBox(_designer.Component);
             }
 
             #endregion

@@ -8,6 +8,8 @@ using System.Windows.Forms;
 using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.Web.UI.Design;
+using Design.DataSource;
+using ndZw1l4WlOQ1hkU3k6Q;
 
 namespace Belbetix.SmartDBForms.Converters
 {

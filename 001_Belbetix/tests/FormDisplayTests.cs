@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Specialized;
+using System.Data;
+using System.Text.RegularExpressions;
+using System.Web;
+using Belbetix.SmartDBForms;
+using Belbetix.SmartDBForms.Templates;
+using Xunit;
+
+namespace Belbetix.Tests
+{
+    [Collection("ExampleSite")]
+    public class FormDisplayTests
+    {
+        private readonly ExampleSite site;
+
+        public FormDisplayTests(ExampleSite site)
+        {
+            this.site = site;
+        }
+
+        /// <summary>
+        /// The label and the value of each row of the example's product form.
+        /// </summary>
+        private static string Text(string page)
+        {
+            string view = page.Substring(page.IndexOf("id=\"ProductView\""));
+            view = view.Substring(0, view.IndexOf("id=\"CategoryView\""));
+            return Regex.Replace(HttpUtility.HtmlDecode(Regex.Replace(view, "<[^>]*>", " ")), @"\s+", " ");
+        }
+
+        [Fact]
+        public void TheFormShowsTheRowThroughTheTemplates()
+        {
+            string page = site.Get("Default.aspx");
+            string form = Text(page);
+            Assert.Contains("id 1 Price (EUR) 12.50 EUR released 03/01/2019 in_stock Yes category_id Books name Road Atlas", form);
+            Assert.Contains("Price as plain text: 12.50 ", form);
+
+            string postedBack = Text(site.PostBack("Default.aspx", page, new NameValueCollection { { "PostButton", "Post" } }));
+            Assert.Equal(form, postedBack);
+        }
+
+        private class Templates : TemplatesUserControl
+        {
+            public Templates(string selectorType)
+            {
+                Controls.Add(new TemplatesControlCenter { ID = "Center", TemplateSelectorType = selectorType });
+                Controls.Add(new TemplateHolder { ID = "Text" });
+                Controls.Add(new TemplateHolder { ID = "Chosen" });
+            }
+        }
+
+        public class Selector : ITemplateSelector
+        {
+            public string SelectTemplateID(DataBindItem dataBindItem)
+            {
+                return dataBindItem.Schema.ColumnName == "name" ? "Chosen" : "Text";
+            }
+        }
+
+        private static DataBindItem Item()
+        {
+            var table = new DataTable();
+            table.Columns.Add("name", typeof(string));
+            return new DataBindItem(table.Columns[0], table.Rows.Add("Kite"), 0);
+        }
+
+        [Fact]
+        public void TheTemplateSelectorTypeChoosesTheTemplate()
+        {
+            var templates = new Templates(typeof(Selector).AssemblyQualifiedName);
+            Assert.Equal("Chosen", templates.GetTemplateId(Item()));
+            Assert.Same(templates.Controls[2], templates.GetTemplateById("Chosen"));
+        }
+
+        [Fact]
+        public void WithoutSelectorTheTemplatesMustChoose()
+        {
+            Assert.Throws<NotSupportedException>(() => new Templates("").GetTemplateId(Item()));
+        }
+
+        [Fact]
+        public void ATemplateIDThatNamesNoTemplateHolderIsAnError()
+        {
+            var error = Assert.Throws<HttpException>(() => new Templates("").GetTemplateById("Missing"));
+            Assert.Contains("[Missing] was not found", error.Message);
+            error = Assert.Throws<HttpException>(() => new Templates("").GetTemplateById("Center"));
+            Assert.Contains("is not TemplateHolder", error.Message);
+        }
+    }
+}
