@@ -39,6 +39,10 @@ namespace Belbetix.Tests
         public ExampleSite()
         {
             string example = Path.Combine(FindFolder("001_Belbetix"), "example");
+            string pages = Path.Combine(example, "site", "tests");
+            Directory.CreateDirectory(pages);
+            foreach (string page in Directory.GetFiles(Path.Combine(FindFolder("001_Belbetix"), "tests", "Pages")))
+                File.Copy(page, Path.Combine(pages, Path.GetFileName(page)), true);
             var start = new ProcessStartInfo("bash", Path.Combine(example, "start.sh"))
             {
                 UseShellExecute = false,
@@ -82,14 +86,25 @@ namespace Belbetix.Tests
         }
 
         /// <summary>
-        /// Posts the page back as a browser does: its hidden fields, then the given fields.
+        /// Posts the page back as a browser does: its hidden fields, text boxes and selected
+        /// options, with the given fields in place of theirs.
         /// </summary>
         public string PostBack(string page, string html, NameValueCollection fields, CookieContainer cookies = null)
         {
             var values = new NameValueCollection();
-            foreach (Match hidden in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-                values[hidden.Groups[1].Value] = WebUtility.HtmlDecode(hidden.Groups[2].Value);
-            values.Add(fields);
+            foreach (Match input in Regex.Matches(html, "<input type=\"(?:hidden|text)\"[^>]*>"))
+            {
+                string name = Regex.Match(input.Value, "name=\"([^\"]*)\"").Groups[1].Value;
+                values[name] = WebUtility.HtmlDecode(Regex.Match(input.Value, "value=\"([^\"]*)\"").Groups[1].Value);
+            }
+            foreach (Match select in Regex.Matches(html, "<select name=\"([^\"]*)\".*?</select>", RegexOptions.Singleline))
+            {
+                Match selected = Regex.Match(select.Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+                values[select.Groups[1].Value] = WebUtility.HtmlDecode(selected.Success ? selected.Groups[1].Value
+                    : Regex.Match(select.Value, "<option value=\"([^\"]*)\"").Groups[1].Value);
+            }
+            foreach (string name in fields)
+                values[name] = fields[name];
             using (var client = new Client { Cookies = cookies })
                 return Encoding.UTF8.GetString(client.UploadValues(Url + page, values));
         }

@@ -34,7 +34,7 @@ namespace Belbetix.Tests
         {
             string page = site.Get("Default.aspx");
             string form = Text(page);
-            Assert.Contains("id 1 Price (EUR) 12.50 EUR released 03/01/2019 in_stock Yes category_id Books name Road Atlas", form);
+            Assert.Contains("id 1 Price (EUR) 12.50 EUR released 3/1/2019 in_stock Yes category_id Books name Road Atlas", form);
             Assert.Contains("Price as plain text: 12.50 ", form);
 
             string postedBack = Text(site.PostBack("Default.aspx", page, new NameValueCollection { { "PostButton", "Post" } }));

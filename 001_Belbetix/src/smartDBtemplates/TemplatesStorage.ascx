@@ -30,13 +30,17 @@
 <sdbf:TemplateHolder ID="Text" runat="server">
     <LabelTemplate><span class="sdbfLabel"><%# HttpUtility.HtmlEncode(DataBindItem.Schema.Caption) %></span></LabelTemplate>
     <ReadOnlyTemplate><span class="sdbfValue"><%# HttpUtility.HtmlEncode(Convert.ToString(DataBindItem.Value)) %></span></ReadOnlyTemplate>
-    <EditTemplate><asp:TextBox ID="TextValue" runat="server" Text='<%# Bind("Value") %>' MaxLength='<%# DataBindItem.Schema.Size %>' TabIndex='<%# TabIndex(1) %>' /></EditTemplate>
+    <EditTemplate><asp:TextBox ID="TextValue" runat="server" Text='<%# Bind("Value") %>' MaxLength='<%# DataBindItem.Schema.Size %>' TabIndex='<%# TabIndex(1) %>' />
+        <asp:RequiredFieldValidator ID="TextRequired" runat="server" ControlToValidate="TextValue" Display="Dynamic" Text="required"
+            Enabled='<%# !DataBindItem.Schema.AllowDBNull %>' /></EditTemplate>
 </sdbf:TemplateHolder>
 
 <sdbf:TemplateHolder ID="Number" runat="server">
     <LabelTemplate><span class="sdbfLabel"><%# HttpUtility.HtmlEncode(DataBindItem.Schema.Caption) %></span></LabelTemplate>
     <ReadOnlyTemplate><span class="sdbfValue"><%# DataBindItem.Value %> <%# HttpUtility.HtmlEncode(AdHocProperty((Control)sender, "Unit")) %></span></ReadOnlyTemplate>
-    <EditTemplate><asp:TextBox ID="NumberValue" runat="server" Columns="10" Text='<%# Bind("Value") %>' TabIndex='<%# TabIndex(1) %>' /> <%# HttpUtility.HtmlEncode(AdHocProperty((Control)sender, "Unit")) %></EditTemplate>
+    <EditTemplate><asp:TextBox ID="NumberValue" runat="server" Columns="10" Text='<%# Bind("Value") %>' TabIndex='<%# TabIndex(1) %>' /> <%# HttpUtility.HtmlEncode(AdHocProperty((Control)sender, "Unit")) %>
+        <asp:RequiredFieldValidator ID="NumberRequired" runat="server" ControlToValidate="NumberValue" Display="Dynamic" Text="required"
+            Enabled='<%# !DataBindItem.Schema.AllowDBNull %>' /></EditTemplate>
 </sdbf:TemplateHolder>
 
 <sdbf:TemplateHolder ID="Date" runat="server">

@@ -7,6 +7,7 @@ namespace Belbetix.SmartDBForms
 	using System.Web;
 	using System.Web.UI;
 	using System.Web.UI.HtmlControls;
+	using System.Web.UI.WebControls;
 
 	using Belbetix.SmartDBForms.Configuration;
 	using Belbetix.SmartDBForms.Templates;
@@ -242,6 +243,29 @@ namespace Belbetix.SmartDBForms
 			}
 		}
 
+		/// <summary>
+		/// A command of a button in the template that is not one of the form's own commands goes
+		/// to the template, whose TemplateHolder raises it as its CustomCommand event.
+		/// </summary>
+		protected override bool OnBubbleEvent(object source, EventArgs args)
+		{
+			CommandEventArgs command = args as CommandEventArgs;
+			IDataFieldTemplate template = command == null ? null : UITemplate;
+			if (template == null || Array.IndexOf(FormCommands, command.CommandName) >= 0)
+			{
+				return false;
+			}
+			template.SendCustomCommand(new TemplateHolderCustomCommandArgs(this, CurrentMode,
+				new CustomCommand(command.CommandName, Convert.ToString(command.CommandArgument, System.Globalization.CultureInfo.InvariantCulture))));
+			return true;
+		}
+
+		private static readonly string[] FormCommands =
+		{
+			DataControlCommands.EditCommandName, DataControlCommands.UpdateCommandName, DataControlCommands.CancelCommandName,
+			DataControlCommands.NewCommandName, DataControlCommands.InsertCommandName, DataControlCommands.DeleteCommandName
+		};
+
 		internal virtual void CreateChildrenFromTemplate(IDataFieldTemplate template)
 		{
 		}
@@ -310,8 +334,12 @@ namespace Belbetix.SmartDBForms
 				DataItem = row.Row.Table.Columns.Contains(Field) ? new DataBindItem(row.Row.Table.Columns[Field], row.Row, TabIndex) : null;
 			}
 
+			// The state of children created earlier, possibly from another template, must not reach
+			// the new ones.
 			usedTemplateID = null;
 			Controls.Clear();
+			ClearChildViewState();
+			ClearChildControlState();
 			IDataFieldTemplate template = null;
 			if (DataBindItem != null)
 			{

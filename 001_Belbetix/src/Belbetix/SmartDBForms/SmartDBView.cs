@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Data;
 using System.Web;
@@ -8,6 +9,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Belbetix.SmartDBForms.DataSource;
 using ControlRegistration;
+using SchemaUtilities;
+using ValueExtraction;
 using WebHelpers;
 
 namespace Belbetix.SmartDBForms
@@ -28,6 +31,18 @@ namespace Belbetix.SmartDBForms
         private int rowIndex;
         private int rowsCount;
         private SmartDBViewMode currentMode = SmartDBViewMode.ReadOnly;
+        /// <summary>
+        /// The key and the values of the row shown, kept in control state for the update and the
+        /// delete of that row.
+        /// </summary>
+        private OrderedDictionary keys = new OrderedDictionary();
+        private OrderedDictionary oldValues = new OrderedDictionary();
+        /// <summary>
+        /// Whether the data source returned no row and the form shows its OnEmptyData choice.
+        /// </summary>
+        private bool showsEmptyData;
+        private ITemplate emptyDataTemplate;
+        private Control emptyDataContainer;
 
         protected override HtmlTextWriterTag TagKey
         {
@@ -83,11 +98,42 @@ namespace Belbetix.SmartDBForms
         }
 
         /// <summary>
-        /// The row the form shows, while it is bound; null without rows.
+        /// What the form shows when its data source returns no row.
+        /// </summary>
+        [Category("smartDBforms.NET properties"), DefaultValue(EmptyDataMode.InsertMode),
+        Description("What the form shows when its data source returns no row: InsertMode, EmptyDataTemplate or Hide.")]
+        public EmptyDataMode OnEmptyData
+        {
+            get { object o = ViewState["OnEmptyData"]; return o == null ? EmptyDataMode.InsertMode : (EmptyDataMode)o; }
+            set { ViewState["OnEmptyData"] = value; }
+        }
+
+        /// <summary>
+        /// Shown instead of the content when the data source returns no row and OnEmptyData is
+        /// EmptyDataTemplate.
+        /// </summary>
+        [Browsable(false), PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(SmartDBView))]
+        public ITemplate EmptyDataTemplate
+        {
+            get { return emptyDataTemplate; }
+            set { emptyDataTemplate = value; }
+        }
+
+        /// <summary>
+        /// Switches the mode and binds the form again.
+        /// </summary>
+        public void ChangeMode(SmartDBViewMode mode)
+        {
+            currentMode = mode;
+            RequiresDataBinding = true;
+        }
+
+        /// <summary>
+        /// The row the form shows, while it is bound; null without rows and in insert mode.
         /// </summary>
         internal DataRowView CurrentRow
         {
-            get { return rows == null || rowIndex >= rows.Count ? null : rows[rowIndex]; }
+            get { return rows == null || rowIndex >= rows.Count || IsInsertMode ? null : rows[rowIndex]; }
         }
 
         /// <summary>
@@ -121,14 +167,91 @@ namespace Belbetix.SmartDBForms
             {
                 rowIndex = Math.Max(rowsCount - 1, 0);
             }
+            showsEmptyData = rows != null && rowsCount == 0 && !IsInsertMode;
+            if (showsEmptyData && OnEmptyData == EmptyDataMode.InsertMode)
+            {
+                currentMode = SmartDBViewMode.Insert;
+                showsEmptyData = false;
+            }
+            keys.Clear();
+            oldValues.Clear();
+            DataRowView row = CurrentRow;
+            if (row != null)
+            {
+                foreach (DataColumn column in rows.Table.Columns)
+                {
+                    object value = row.Row.IsNull(column) ? null : row[column.ColumnName];
+                    oldValues[column.ColumnName] = value;
+                    FieldSchema schema = DbHelper.TryGetFieldSchema(column);
+                    if (schema != null && schema.IsKey)
+                    {
+                        keys[column.ColumnName] = value;
+                    }
+                }
+            }
             SmartDataSource dataSource = GetDataSource() as SmartDataSource;
             if (dataSource != null)
             {
                 WebHelper.SetResourceClassKey(dataSource.ResourceClassKey);
             }
+            CreateEmptyDataContainer();
             DataBindChildren();
         }
 
+        /// <summary>
+        /// The EmptyDataTemplate's controls, while the form shows them; created again on a post
+        /// back.
+        /// </summary>
+        private void CreateEmptyDataContainer()
+        {
+            if (emptyDataContainer != null)
+            {
+                Controls.Remove(emptyDataContainer);
+                emptyDataContainer = null;
+            }
+            if (showsEmptyData && OnEmptyData == EmptyDataMode.EmptyDataTemplate && EmptyDataTemplate != null)
+            {
+                emptyDataContainer = new PlaceHolder();
+                EmptyDataTemplate.InstantiateIn(emptyDataContainer);
+                Controls.Add(emptyDataContainer);
+            }
+        }
+
+        protected override void CreateChildControls()
+        {
+            base.CreateChildControls();
+            CreateEmptyDataContainer();
+        }
+
+        /// <summary>
+        /// Without a row the form shows its OnEmptyData choice instead of its content.
+        /// </summary>
+        protected override void Render(HtmlTextWriter writer)
+        {
+            if (!showsEmptyData || OnEmptyData != EmptyDataMode.Hide || DesignMode)
+            {
+                base.Render(writer);
+            }
+        }
+
+        protected override void RenderChildren(HtmlTextWriter writer)
+        {
+            if (showsEmptyData && !DesignMode)
+            {
+                if (emptyDataContainer != null)
+                {
+                    emptyDataContainer.RenderControl(writer);
+                }
+                return;
+            }
+            foreach (Control control in Controls)
+            {
+                if (control != emptyDataContainer)
+                {
+                    control.RenderControl(writer);
+                }
+            }
+        }
         protected override void OnInit(EventArgs e)
         {
             base.OnInit(e);
@@ -140,16 +263,95 @@ namespace Belbetix.SmartDBForms
 
         protected override object SaveControlState()
         {
-            return new Triplet(base.SaveControlState(), new Pair(rowIndex, rowsCount), currentMode);
+            return new object[] { base.SaveControlState(), rowIndex, rowsCount, currentMode, showsEmptyData,
+                WebHelper.ToPairList(keys), WebHelper.ToPairList(oldValues) };
         }
 
         protected override void LoadControlState(object savedState)
         {
-            Triplet state = (Triplet)savedState;
-            base.LoadControlState(state.First);
-            rowIndex = (int)((Pair)state.Second).First;
-            rowsCount = (int)((Pair)state.Second).Second;
-            currentMode = (SmartDBViewMode)state.Third;
+            object[] state = (object[])savedState;
+            base.LoadControlState(state[0]);
+            rowIndex = (int)state[1];
+            rowsCount = (int)state[2];
+            currentMode = (SmartDBViewMode)state[3];
+            showsEmptyData = (bool)state[4];
+            WebHelper.FromPairList(keys, (ArrayList)state[5]);
+            WebHelper.FromPairList(oldValues, (ArrayList)state[6]);
+        }
+        #endregion
+
+        #region Commands
+        /// <summary>
+        /// Handles the commands of the buttons in the form: Edit, Cancel and New switch the mode;
+        /// Update, Insert and Delete write through the data source.
+        /// </summary>
+        protected override bool OnBubbleEvent(object source, EventArgs e)
+        {
+            CommandEventArgs command = e as CommandEventArgs;
+            if (command == null)
+            {
+                return false;
+            }
+            IButtonControl button = source as IButtonControl;
+            bool invalid = button != null && button.CausesValidation && Page != null && !Page.IsValid;
+            switch (command.CommandName)
+            {
+                case DataControlCommands.EditCommandName:
+                    ChangeMode(SmartDBViewMode.Edit);
+                    return true;
+                case DataControlCommands.CancelCommandName:
+                    ChangeMode(SmartDBViewMode.ReadOnly);
+                    return true;
+                case DataControlCommands.NewCommandName:
+                    ChangeMode(SmartDBViewMode.Insert);
+                    return true;
+                case DataControlCommands.UpdateCommandName:
+                    if (!invalid)
+                    {
+                        GetData().Update(keys, ExtractValues(), oldValues, OnOperationCompleted);
+                    }
+                    return true;
+                case DataControlCommands.InsertCommandName:
+                    if (!invalid)
+                    {
+                        GetData().Insert(ExtractValues(), OnOperationCompleted);
+                    }
+                    return true;
+                case DataControlCommands.DeleteCommandName:
+                    GetData().Delete(keys, oldValues, OnOperationCompleted);
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The values that the user entered in the SmartDBControls of the form, by field.
+        /// </summary>
+        private IOrderedDictionary ExtractValues()
+        {
+            OrderedDictionary values = new OrderedDictionary();
+            foreach (IValueExtractor control in smartDBControls)
+            {
+                foreach (DictionaryEntry entry in control.ExtractValues())
+                {
+                    values[entry.Key] = entry.Value;
+                }
+            }
+            return values;
+        }
+
+        /// <summary>
+        /// After a success the form shows the row again; after an error it keeps its mode and the
+        /// entered values, and the error is handled when an OperationError handler says so.
+        /// </summary>
+        private bool OnOperationCompleted(int affectedRecords, Exception ex)
+        {
+            if (ex != null)
+            {
+                return HandleSelectException(ex);
+            }
+            ChangeMode(SmartDBViewMode.ReadOnly);
+            return true;
         }
         #endregion
 
@@ -194,7 +396,8 @@ namespace Belbetix.SmartDBForms
         }
 
         /// <summary>
-        /// Reports an error of a select that this view started; true when a handler handled it.
+        /// Reports an error of an operation that this view started (select, update, insert or
+        /// delete); true when a handler handled it.
         /// </summary>
         internal bool HandleSelectException(Exception ex)
         {
