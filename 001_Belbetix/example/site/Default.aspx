@@ -106,6 +106,11 @@
             <p><asp:Label ID="Message" runat="server" EnableViewState="false" /></p>
         </bx:SmartDBView>
 
+        <p>
+            Product <bx:SmartPager ID="NumberPager" runat="server" ControlIDToPage="ProductView" VisiblePageNumbers="2" HidePagerInEditMode="true" RenderMode="Inline" />
+            or <bx:SmartPager ID="DropDownPager" runat="server" ControlIDToPage="ProductView" PagerType="DropDown" RenderMode="Inline" />
+        </p>
+
         <h2>Categories, cached for the session</h2>
         <bx:SmartDataSource ID="Categories" runat="server" EnableCaching="true" SelectCommand="SELECT id, name FROM categories ORDER BY id"
             ConnectionString="<%$ ConnectionStrings:Example %>" ProviderName="<%$ ConnectionStrings:Example.ProviderName %>" />

@@ -1,0 +1,29 @@
+using System.Web.UI.Design;
+
+namespace Belbetix.SmartDBForms
+{
+    /// <summary>
+    /// Designer of SmartPager: shows the pager bound to sample pages, and lets its PagerTemplate
+    /// be edited.
+    /// </summary>
+    internal class SmartPagerDesigner : ControlDesigner
+    {
+        public override string GetDesignTimeHtml()
+        {
+            ((SmartPager)ViewControl).DataBind();
+            return base.GetDesignTimeHtml();
+        }
+
+        public override TemplateGroupCollection TemplateGroups
+        {
+            get
+            {
+                TemplateGroupCollection groups = base.TemplateGroups;
+                TemplateGroup group = new TemplateGroup("PagerTemplate");
+                group.AddTemplateDefinition(new TemplateDefinition(this, "PagerTemplate", Component, "PagerTemplate", false));
+                groups.Add(group);
+                return groups;
+            }
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace Belbetix.SmartDBForms
+{
+    public delegate void SmartPagerPageChangingEventHandler(object sender, SmartPagerPageChangingArgs e);
+}
