@@ -89,7 +89,7 @@ namespace Belbetix.Tests
             string edit = Click(site.Get("Default.aspx"), "Edit");
             string failed = Click(edit, "Update", "NameControl$TextValue", "Chess Set");
 
-            Assert.Contains("Error: Duplicate entry &#39;Chess Set&#39;", failed);
+            Assert.Contains(">Duplicate entry &#39;Chess Set&#39;</span>", failed);
             Assert.Contains("value=\"Chess Set\"", failed);
             Assert.Contains("ProductView$UpdateButton", failed);
             Assert.Equal("Road Atlas", Scalar("SELECT name FROM products WHERE id = 1"));
@@ -130,6 +130,7 @@ namespace Belbetix.Tests
             string update = site.PostBack("tests/Forms.aspx", edit, new NameValueCollection { { "ProductView$UpdateButton", "Update" }, { "ProductView$ProductName$TextValue", "X" } });
 
             Assert.Contains("@id=-1;@name=X;@price=-1;@original_id=1;", update);
+            Assert.Contains("Done: Update", update);
         }
 
         [Fact]

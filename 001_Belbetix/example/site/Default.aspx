@@ -17,12 +17,6 @@
                 + ", valid: " + PickedDate.ValidDateSelected;
     }
 
-    // An error of the database is shown on the page, and the form keeps what was entered.
-    protected void ProductView_OperationError(object sender, SmartDataSourceStatusEventArgs e)
-    {
-        Message.Text = "Error: " + HttpUtility.HtmlEncode(e.Exception.Message);
-        e.ExceptionHandled = true;
-    }
 </script>
 <html>
 <head runat="server"><title>Belbetix example</title></head>
@@ -77,7 +71,8 @@
             <asp:Button ID="SearchButton" runat="server" Text="<%# SdbfTranslations.Search_SearchButton %>" />
         </bx:AutoDataBindPanel>
 
-        <bx:SmartDBView ID="ProductView" runat="server" DataSourceID="Products" OnEmptyData="EmptyDataTemplate" OnOperationError="ProductView_OperationError">
+        <bx:OperationStatus ID="ProductStatus" runat="server" ControlIDToHandle="ProductView" />
+        <bx:SmartDBView ID="ProductView" runat="server" DataSourceID="Products" OnEmptyData="EmptyDataTemplate">
             <h3><bx:SmartDBLinkedLabel ID="NameHeading" runat="server" SmartDBControlID="NameControl" /></h3>
             <table>
                 <tr><td><bx:SmartDBLabel ID="IdLabel" runat="server" Field="id" /></td>
@@ -103,7 +98,6 @@
                 <asp:Button ID="InsertButton" runat="server" CommandName="Insert" Text="Insert" Visible="<%# ProductView.IsInsertMode %>" />
                 <asp:Button ID="CancelButton" runat="server" CommandName="Cancel" Text="Cancel" CausesValidation="false" Visible="<%# !ProductView.IsReadOnlyMode %>" />
             </p>
-            <p><asp:Label ID="Message" runat="server" EnableViewState="false" /></p>
         </bx:SmartDBView>
 
         <p>

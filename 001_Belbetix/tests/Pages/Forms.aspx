@@ -44,6 +44,9 @@
                 <asp:Parameter Name="original_id" Type="Int32" />
             </UpdateParameters>
         </bx:SmartDataSource>
+        <bx:OperationStatus ID="Status" runat="server" ControlIDToHandle="ProductView">
+            <SuccessTemplate>Done: <%# Container.DataItem.Operation %></SuccessTemplate>
+        </bx:OperationStatus>
         <bx:SmartDBView ID="ProductView" runat="server" DataSourceID="Product">
             <bx:SmartDBControl ID="ProductId" runat="server" Field="id" />
             <bx:SmartDBControl ID="ProductName" runat="server" Field="name" />

@@ -25,6 +25,7 @@ namespace Belbetix.SmartDBForms
     public class SmartDBView : DataBoundControl, INamingContainer, IControlRegistry
     {
         private static readonly object EventOperationError = new object();
+        private static readonly object EventOperationCompleted = new object();
 
         private List<SmartDBControl> smartDBControls = new List<SmartDBControl>();
         private DataView rows;
@@ -43,6 +44,7 @@ namespace Belbetix.SmartDBForms
         private bool showsEmptyData;
         private ITemplate emptyDataTemplate;
         private Control emptyDataContainer;
+        private DataSourceOperation operation = DataSourceOperation.Select;
 
         protected override HtmlTextWriterTag TagKey
         {
@@ -308,20 +310,35 @@ namespace Belbetix.SmartDBForms
                 case DataControlCommands.UpdateCommandName:
                     if (!invalid)
                     {
-                        GetData().Update(keys, ExtractValues(), oldValues, OnOperationCompleted);
+                        operation = DataSourceOperation.Update;
+                        GetData().Update(keys, ExtractValues(), oldValues, OperationCallback);
                     }
-                    return true;
+                    break;
                 case DataControlCommands.InsertCommandName:
                     if (!invalid)
                     {
-                        GetData().Insert(ExtractValues(), OnOperationCompleted);
+                        operation = DataSourceOperation.Insert;
+                        GetData().Insert(ExtractValues(), OperationCallback);
                     }
-                    return true;
+                    break;
                 case DataControlCommands.DeleteCommandName:
-                    GetData().Delete(keys, oldValues, OnOperationCompleted);
-                    return true;
+                    operation = DataSourceOperation.Delete;
+                    GetData().Delete(keys, oldValues, OperationCallback);
+                    break;
+                default:
+                    return false;
             }
-            return false;
+            operation = DataSourceOperation.Select;
+            return true;
+        }
+
+        /// <summary>
+        /// The operation whose outcome the view reports: an insert, update or delete while it
+        /// runs, and the select otherwise.
+        /// </summary>
+        internal DataSourceOperation Operation
+        {
+            get { return operation; }
         }
 
         /// <summary>
@@ -344,12 +361,13 @@ namespace Belbetix.SmartDBForms
         /// After a success the form shows the row again; after an error it keeps its mode and the
         /// entered values, and the error is handled when an OperationError handler says so.
         /// </summary>
-        private bool OnOperationCompleted(int affectedRecords, Exception ex)
+        private bool OperationCallback(int affectedRecords, Exception ex)
         {
             if (ex != null)
             {
                 return HandleSelectException(ex);
             }
+            OnOperationCompleted(new SmartDataSourceStatusEventArgs(null, affectedRecords, null));
             ChangeMode(SmartDBViewMode.ReadOnly);
             return true;
         }
@@ -367,7 +385,7 @@ namespace Belbetix.SmartDBForms
         }
         #endregion
 
-        #region Errors
+        #region Outcome
         /// <summary>
         /// Fires when an operation of the form's data source fails. A handler that sets
         /// ExceptionHandled stops the error; otherwise it is thrown.
@@ -383,6 +401,32 @@ namespace Belbetix.SmartDBForms
             remove
             {
                 Events.RemoveHandler(EventOperationError, value);
+            }
+        }
+
+        /// <summary>
+        /// Fires after an insert, update or delete of the form has run without error.
+        /// </summary>
+        [Category("smartDBforms.NET events")]
+        [Description("Fires after an insert, update or delete of the form has run without error.")]
+        public event SmartDataSourceStatusEventHandler OperationCompleted
+        {
+            add
+            {
+                Events.AddHandler(EventOperationCompleted, value);
+            }
+            remove
+            {
+                Events.RemoveHandler(EventOperationCompleted, value);
+            }
+        }
+
+        protected virtual void OnOperationCompleted(SmartDataSourceStatusEventArgs e)
+        {
+            SmartDataSourceStatusEventHandler handler = (SmartDataSourceStatusEventHandler)Events[EventOperationCompleted];
+            if (handler != null)
+            {
+                handler(this, e);
             }
         }
 

@@ -2,6 +2,8 @@
 
 using Belbetix.SmartDBForms;
 
+using DataBoundTemplates;
+
 using System.Drawing;
 
 using System.Web.UI;
