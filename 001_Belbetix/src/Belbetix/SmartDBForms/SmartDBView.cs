@@ -238,22 +238,16 @@ namespace Belbetix.SmartDBForms
 
         protected override void RenderChildren(HtmlTextWriter writer)
         {
-            if (showsEmptyData && !DesignMode)
+            if (!showsEmptyData || DesignMode)
             {
-                if (emptyDataContainer != null)
-                {
-                    emptyDataContainer.RenderControl(writer);
-                }
-                return;
+                base.RenderChildren(writer);
             }
-            foreach (Control control in Controls)
+            else if (emptyDataContainer != null)
             {
-                if (control != emptyDataContainer)
-                {
-                    control.RenderControl(writer);
-                }
+                emptyDataContainer.RenderControl(writer);
             }
         }
+
         protected override void OnInit(EventArgs e)
         {
             base.OnInit(e);

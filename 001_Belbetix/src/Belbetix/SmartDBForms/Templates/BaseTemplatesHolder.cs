@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Web.UI;
+using WebHelpers;
 
 namespace Belbetix.SmartDBForms.Templates
 {
@@ -34,9 +35,15 @@ namespace Belbetix.SmartDBForms.Templates
 
         internal abstract Color HeaderBackground { get; }
 
-        internal abstract string HeaderBackgroundImageURL { get; }
+        internal virtual string HeaderBackgroundImageURL
+        {
+            get { return WebHelper.GetResourceUrl("HeaderBackground.gif", this, DesignMode); }
+        }
 
-        internal abstract string HeaderIconImageURL { get; }
+        internal virtual string HeaderIconImageURL
+        {
+            get { return WebHelper.GetResourceUrl("Belbetix.SmartDBForms.Templates.TemplateHolder.gif", this, DesignMode); }
+        }
 
         protected override void Render(HtmlTextWriter writer)
         {

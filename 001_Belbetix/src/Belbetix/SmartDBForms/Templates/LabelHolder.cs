@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Web.UI;
 using ControlTemplates;
-using WebHelpers;
 
 namespace Belbetix.SmartDBForms.Templates
 {
@@ -31,16 +30,6 @@ namespace Belbetix.SmartDBForms.Templates
         internal override Color HeaderBackground
         {
             get { return Color.FromArgb(214, 230, 198); }
-        }
-
-        internal override string HeaderBackgroundImageURL
-        {
-            get { return WebHelper.GetResourceUrl("HeaderBackground.gif", this, DesignMode); }
-        }
-
-        internal override string HeaderIconImageURL
-        {
-            get { return WebHelper.GetResourceUrl("Belbetix.SmartDBForms.Templates.TemplateHolder.gif", this, DesignMode); }
         }
     }
 }

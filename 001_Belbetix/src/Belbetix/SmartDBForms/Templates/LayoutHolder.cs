@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Web.UI;
 using TemplateContainers;
-using WebHelpers;
 
 namespace Belbetix.SmartDBForms.Templates
 {
@@ -54,16 +53,6 @@ namespace Belbetix.SmartDBForms.Templates
         internal override Color HeaderBackground
         {
             get { return Color.FromArgb(235, 222, 198); }
-        }
-
-        internal override string HeaderBackgroundImageURL
-        {
-            get { return WebHelper.GetResourceUrl("HeaderBackground.gif", this, DesignMode); }
-        }
-
-        internal override string HeaderIconImageURL
-        {
-            get { return WebHelper.GetResourceUrl("Belbetix.SmartDBForms.Templates.TemplateHolder.gif", this, DesignMode); }
         }
     }
 }
