@@ -3,6 +3,8 @@ using System.Collections.Specialized;
 using System.Data;
 using System.Text.RegularExpressions;
 using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
 using Belbetix.SmartDBForms;
 using Belbetix.SmartDBForms.Templates;
 using Xunit;
@@ -49,6 +51,11 @@ namespace Belbetix.Tests
                 Controls.Add(new TemplateHolder { ID = "Text" });
                 Controls.Add(new TemplateHolder { ID = "Chosen" });
             }
+
+            public bool Send(Control sender, CustomEvent customEvent)
+            {
+                return SendCustomEventToContainer(sender, customEvent);
+            }
         }
 
         public class Selector : ITemplateSelector
@@ -78,6 +85,21 @@ namespace Belbetix.Tests
         public void WithoutSelectorTheTemplatesMustChoose()
         {
             Assert.Throws<NotSupportedException>(() => new Templates("").GetTemplateId(Item()));
+        }
+
+        [Fact]
+        public void ATemplatesCustomEventReachesItsControl()
+        {
+            var control = new SmartDBControl();
+            var child = new Label();
+            control.Controls.Add(child);
+            CustomEvent received = null;
+            control.CustomEventReceived += (sender, e) => received = e.CustomEvent;
+            var validate = new ValidateCustomEvent("value");
+
+            Assert.True(new Templates("").Send(child, validate));
+            Assert.Same(validate, received);
+            Assert.False(new Templates("").Send(new Label(), validate));
         }
 
         [Fact]
