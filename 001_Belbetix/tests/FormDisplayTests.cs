@@ -43,6 +43,14 @@ namespace Belbetix.Tests
             Assert.Equal(form, postedBack);
         }
 
+        [Fact]
+        public void AFormWhoseSelectIsCancelledShowsNoRecord()
+        {
+            string page = site.Get("tests/NoData.aspx");
+            Assert.Contains("id=\"CancelledView\"", page);
+            Assert.DoesNotContain("CancelledView$CancelledName", page);
+        }
+
         private class Templates : TemplatesUserControl
         {
             public Templates(string selectorType)

@@ -27,6 +27,14 @@ namespace Belbetix.Tests
         }
 
         [Fact]
+        public void AFailedSelectOfAFormWithAFieldShowsTheErrorTemplate()
+        {
+            string page = site.Get("tests/NoData.aspx");
+            Assert.Contains(">Table &#39;belbetix_example.no_such_table&#39; doesn&#39;t exist</span>", page);
+            Assert.DoesNotContain("FailingView$FailingName", page);
+        }
+
+        [Fact]
         public void AnErrorThatNoStatusHandlesStopsThePage()
         {
             var error = Assert.Throws<WebException>(() => site.Get("tests/Unhandled.aspx"));

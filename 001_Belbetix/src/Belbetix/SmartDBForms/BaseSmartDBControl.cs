@@ -362,7 +362,12 @@ namespace Belbetix.SmartDBForms
 				CreateChildrenFromTemplate(template);
 			}
 			ChildControlsCreated = true;
-			base.DataBind();
+			// Without a field item (no data, or no such column at design time) there is nothing
+			// to bind.
+			if (DataBindItem != null)
+			{
+				base.DataBind();
+			}
 		}
 
 		/// <summary>
