@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Specialized;
 using System.Data;
+using System.IO;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.UI;
+using System.Web.UI.Design;
 using System.Web.UI.WebControls;
 using Belbetix.SmartDBForms;
 using Belbetix.SmartDBForms.Templates;
@@ -108,6 +110,24 @@ namespace Belbetix.Tests
             Assert.True(new Templates("").Send(child, validate));
             Assert.Same(validate, received);
             Assert.False(new Templates("").Send(new Label(), validate));
+        }
+
+        /// <summary>
+        /// Mono's Control.DesignMode is always false, so the design-time part is called itself.
+        /// </summary>
+        [Fact]
+        public void AHolderShowsItsTemplatesAsDesignerRegionsAtDesignTimeOnly()
+        {
+            var holder = new TemplateHolder { ID = "Text" };
+            var html = new StringWriter();
+            holder.RenderControl(new HtmlTextWriter(html));
+            Assert.Equal("", html.ToString());
+
+            holder.RenderDesignTime(new HtmlTextWriter(html));
+            Assert.Contains("background-color:#C6D2EB", html.ToString());
+            Assert.Contains("/>Text", html.ToString());
+            Assert.Contains(DesignerRegion.DesignerRegionAttributeName + "=\"2\"></div>", html.ToString());
+            Assert.DoesNotContain("=\"3\"", html.ToString());
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.ComponentModel.Design;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
@@ -22,7 +23,10 @@ namespace DataSourceRequests
 
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
-            DataSourceDesign.DataSourceDesigner designer = context == null ? null : context.Instance as DataSourceDesign.DataSourceDesigner;
+            // The grid's instance is the data source itself; its designer comes from the designer host.
+            IDesignerHost host = provider == null ? null : (IDesignerHost)provider.GetService(typeof(IDesignerHost));
+            IComponent component = context == null ? null : context.Instance as IComponent;
+            DataSourceDesign.DataSourceDesigner designer = host == null || component == null ? null : host.GetDesigner(component) as DataSourceDesign.DataSourceDesigner;
             IWindowsFormsEditorService editorService = provider == null ? null : (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
             if (!(value is TemplateValueHolder) || designer == null || editorService == null)
             {

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Web;
 using System.Web.UI.Design;
 using System.Web.UI.Design.WebControls;
 
@@ -6,7 +7,8 @@ namespace Mapv2Tp31imRYu4rIiL
 {
     /// <summary>
     /// Designer of SmartDBView; the designers of the controls inside it take their preview data
-    /// and state from it.
+    /// and state from it. The form's content is an editable region, as in a container control's
+    /// designer, so that those controls are sited on the design surface.
     /// </summary>
     internal class DataSourceProvider : DataBoundControlDesigner
     {
@@ -16,6 +18,22 @@ namespace Mapv2Tp31imRYu4rIiL
         public bool HasUnsavedChanged
         {
             get { return Tag != null && Tag.IsDirty; }
+        }
+
+        public override string GetDesignTimeHtml(DesignerRegionCollection regions)
+        {
+            regions.Add(new EditableDesignerRegion(this, "Content"));
+            return "<div><div>" + HttpUtility.HtmlEncode(ID) + "</div><div " + DesignerRegion.DesignerRegionAttributeName + "=\"0\"></div></div>";
+        }
+
+        public override string GetEditableDesignerRegionContent(EditableDesignerRegion region)
+        {
+            return Tag.GetContent();
+        }
+
+        public override void SetEditableDesignerRegionContent(EditableDesignerRegion region, string content)
+        {
+            Tag.SetContent(content);
         }
 
         /// <summary>

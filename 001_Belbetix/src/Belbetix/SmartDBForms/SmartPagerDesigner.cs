@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Web.UI.Design;
 
 namespace Belbetix.SmartDBForms
@@ -8,6 +9,13 @@ namespace Belbetix.SmartDBForms
     /// </summary>
     internal class SmartPagerDesigner : ControlDesigner
     {
+        public override void Initialize(IComponent component)
+        {
+            base.Initialize(component);
+            // Turns on template editing so the editor offers the group from TemplateGroups.
+            SetViewFlags(ViewFlags.TemplateEditing, true);
+        }
+
         public override string GetDesignTimeHtml()
         {
             ((SmartPager)ViewControl).DataBind();

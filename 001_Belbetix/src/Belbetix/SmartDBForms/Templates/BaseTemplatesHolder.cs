@@ -1,12 +1,15 @@
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Web.UI;
+using System.Web.UI.Design;
 using WebHelpers;
 
 namespace Belbetix.SmartDBForms.Templates
 {
     /// <summary>
-    /// A control of the templates user control that holds templates; it renders nothing itself.
+    /// A control of the templates user control that holds templates; it renders nothing itself
+    /// at run time.
     /// </summary>
     [ParseChildren(true), PersistChildren(false)]
     [Designer(typeof(TemplatesDesigners.BaseTemplatesDesigner))]
@@ -47,6 +50,34 @@ namespace Belbetix.SmartDBForms.Templates
 
         protected override void Render(HtmlTextWriter writer)
         {
+            if (DesignMode)
+            {
+                RenderDesignTime(writer);
+            }
+        }
+
+        /// <summary>
+        /// A header, the holder's ID on its background and icon, then one area per template that
+        /// the designer fills with the template's editable region, in the order of
+        /// TemplateDescriptors.
+        /// </summary>
+        internal void RenderDesignTime(HtmlTextWriter writer)
+        {
+            writer.AddStyleAttribute(HtmlTextWriterStyle.BackgroundColor, ColorTranslator.ToHtml(HeaderBackground));
+            writer.AddStyleAttribute(HtmlTextWriterStyle.BackgroundImage, HeaderBackgroundImageURL);
+            writer.RenderBeginTag(HtmlTextWriterTag.Div);
+            writer.AddAttribute(HtmlTextWriterAttribute.Src, HeaderIconImageURL);
+            writer.RenderBeginTag(HtmlTextWriterTag.Img);
+            writer.RenderEndTag();
+            writer.WriteEncodedText(ID);
+            writer.RenderEndTag();
+            for (int i = 0; i < TemplateDescriptors.Length; i++)
+            {
+                writer.WriteBeginTag("div");
+                writer.WriteAttribute(DesignerRegion.DesignerRegionAttributeName, i.ToString(CultureInfo.InvariantCulture));
+                writer.Write(HtmlTextWriter.TagRightChar);
+                writer.WriteEndTag("div");
+            }
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace Belbetix.SmartDBForms.Templates
             IWindowsFormsEditorService editorService = provider == null ? null : (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
             if (editorService == null)
             {
-                return null;
+                return value;
             }
             ListBox classKeys = new ListBox();
             classKeys.Items.Add(string.Empty);
