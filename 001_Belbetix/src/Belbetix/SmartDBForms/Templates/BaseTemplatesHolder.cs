@@ -71,7 +71,8 @@ namespace Belbetix.SmartDBForms.Templates
             writer.RenderEndTag();
             writer.WriteEncodedText(ID);
             writer.RenderEndTag();
-            for (int i = 0; i < TemplateDescriptors.Length; i++)
+            int templates = TemplateDescriptors.Length;
+            for (int i = 0; i < templates; i++)
             {
                 writer.WriteBeginTag("div");
                 writer.WriteAttribute(DesignerRegion.DesignerRegionAttributeName, i.ToString(CultureInfo.InvariantCulture));
