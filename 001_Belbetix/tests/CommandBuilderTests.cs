@@ -27,8 +27,8 @@ namespace Belbetix.Tests
         }
 
         /// <summary>
-        /// The part of the designer's data environment that the builder asks for: an open
-        /// connection to the chosen database.
+        /// The part of the designer's data environment that the builder asks for: a connection to
+        /// the chosen database, closed, as the designer hands it in.
         /// </summary>
         private class DataEnvironment : IDataEnvironment, IServiceProvider
         {
@@ -43,7 +43,6 @@ namespace Belbetix.Tests
             {
                 Connection = DbProviderFactories.GetFactory(connection.ProviderName).CreateConnection();
                 Connection.ConnectionString = connection.ConnectionString;
-                Connection.Open();
                 return Connection;
             }
 

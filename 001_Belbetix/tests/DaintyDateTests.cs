@@ -81,6 +81,7 @@ namespace Belbetix.Tests
             var date = new DaintyDate();
             Assert.Equal("Select", date.ButtonText);
             Assert.Equal("None", date.NoneButtonText);
+            Assert.Equal("Today", date.TodayButtonText);
         }
     }
 }

@@ -89,6 +89,7 @@ namespace Belbetix.Tests
             var templates = new Templates(typeof(Selector).AssemblyQualifiedName);
             Assert.Equal("Chosen", templates.GetTemplateId(Item()));
             Assert.Same(templates.Controls[2], templates.GetTemplateById("Chosen"));
+            Assert.Same(templates.Controls[2], templates.GetTemplate(Item()));
         }
 
         [Fact]

@@ -29,6 +29,7 @@ namespace Belbetix.Tests
         {
             string html = "<b onclick=\"x()\">a</b><script>alert(1)</script><a href=\"javascript:go()\">b</a><style>p{}</style>";
             Assert.Equal("<b onclick_=\"x()\">a</b><a href=\"javascript_:go()\">b</a>p{}", HTMLStripper.Strip(html, true, false, false));
+            Assert.Equal("<img/onerror_=\"x()\">", HTMLStripper.Strip("<scr<script>x</script>ipt>alert(1)</script><img/onerror=\"x()\">", true, false, false));
         }
 
         [Fact]

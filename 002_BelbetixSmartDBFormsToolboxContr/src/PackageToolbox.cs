@@ -275,6 +275,14 @@ namespace Belbetix.SmartDBForms.ToolboxControlsInstaller
             {
                 return null;
             }
+            catch (BadImageFormatException)
+            {
+                return null;
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
         }
 
         static int m_version;
@@ -298,11 +306,11 @@ namespace Belbetix.SmartDBForms.ToolboxControlsInstaller
                         string strValue = config.AppSettings.Settings[SETTING_CONTROLSTOSKIP].Value;
                         try
                         {
-                            // int.Parse overflow raises OverflowException, which this catch does
-                            // not handle.
                             m_version = int.Parse(strValue);
                         }
                         catch (FormatException)
+                        {}
+                        catch (OverflowException)
                         {}
                     }
                     m_bVersionInited = true;                

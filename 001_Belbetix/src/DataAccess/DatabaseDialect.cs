@@ -218,6 +218,7 @@ internal class DatabaseDialect
 				cmd.Connection = GetConnection();
 				cmd.CommandText = @"select * from " + catalogName;
 				DataTable dtSch = null;
+				using (cmd)
 				using (DbDataReader reader = cmd.ExecuteReader(CommandBehavior.SchemaOnly | CommandBehavior.KeyInfo))
 				{
 					dtSch = reader.GetSchemaTable();

@@ -74,7 +74,7 @@ namespace DataFieldConverters {
                 Design.DataSource.ControlDesignerBase.DesignerProxy control = context.Instance as Design.DataSource.ControlDesignerBase.DesignerProxy;
 
                 // Get the design mode host from this control
-                if (control.GetDesigner().Component != null)
+                if (control != null && control.GetDesigner().Component != null)
                 {
                     IComponent component = control.GetDesigner().Component;
                     if (component.Site != null)

@@ -329,6 +329,7 @@ namespace DataSourceDesign
                 }
                 ConfigWizardForm config = new ConfigWizardForm(serviceProvider, dataEnvironment, this);
                 System.Windows.Forms.DialogResult result = AboutBoxHelper.ShowDialog(serviceProvider, config);
+                config.Dispose();
                 if (result == System.Windows.Forms.DialogResult.OK)
                 {
                     // The component change is reported first, so the wizard's edits are persisted.

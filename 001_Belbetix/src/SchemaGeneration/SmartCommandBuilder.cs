@@ -55,6 +55,9 @@ namespace SchemaGeneration {
             if (this.dbConnection == null) {
                 throw new ApplicationException("Could not retrieve database connection for '" + this.connection.ConnectionString + "'");
             }
+            if (this.dbConnection.State != ConnectionState.Open) {
+                this.dbConnection.Open();
+            }
             this.dbFactory = DataSourceDesigner.GetProviderFactory(this.connection.ProviderName);
             if (this.dbFactory == null) {
                 throw new ApplicationException("Could not retrieve Database Provider Factory for '" + this.connection.ProviderName + "'");

@@ -38,14 +38,14 @@ namespace TemplatesDesigners {
             {
                 TemplateGroupCollection collection = base.TemplateGroups;
 
-                if (!this.IsPreviewEnabled())
+                if (this.IsPreviewEnabled())
                 {
                     return collection;
                 }
 
 
-                // The template group is added only in preview mode, and the cached group instance
-                // is reused.
+                // The template group is added only while editing, as the template regions are,
+                // and the cached group instance is reused.
                 collection.Add(GetTemplateGroup());
                 return collection;
             }
@@ -126,8 +126,9 @@ namespace TemplatesDesigners {
         // Refresh the component's properties when one of its template properties changes.
         public override void OnComponentChanged(object sender, ComponentChangedEventArgs e)
         {
-            // Whole-component changes carry no member and are passed on without calling base.
+            // Whole-component changes carry no member and go straight to base.
             if (e.Member == null) {
+                base.OnComponentChanged(sender, e);
                 return;
             }
 

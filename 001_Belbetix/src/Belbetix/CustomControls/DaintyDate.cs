@@ -318,9 +318,7 @@ namespace Belbetix.CustomControls
             get
             {
                 object o = this.ViewState["TodayButtonText"];
-                // When no text is set, this falls back to the same translation as the select
-                // button, not to a separate "today" text.
-                return o != null ? (string)o : SdbfTranslations.CalendarButtonText();
+                return o != null ? (string)o : SdbfTranslations.CalendarTodayText();
             }
             set
             {
@@ -508,7 +506,7 @@ namespace Belbetix.CustomControls
                 "{0}dayMn{{text-align:center;font-size:11px;width:15px;border-bottom: solid #B3B3B3 1px;}}\r\n                    ." +
                 "{0}header{{text-align:center;font-size:12px;font-family:Arial;}}\r\n                    ." +
                 "{0}selectedDayCell{{border-style:dotted;border-width:1px;border-color:#B35412;background-color:#F3E18D;cursor:pointer;}}\r\n                    ." +
-                "{0}normalDayCell{{border-style:solid;border-width:1px;border-color:#FFFFFF;background-color:#FFFFFF;cursor:pointer;width:15px;height:15px;}}\\n" +
+                "{0}normalDayCell{{border-style:solid;border-width:1px;border-color:#FFFFFF;background-color:#FFFFFF;cursor:pointer;width:15px;height:15px;}}\r\n" +
                 ".{0}weekNumber{{background-color:#9FBEF4;}}                    \r\n                    ." +
                 "{0}mOverHighlight{{background-color:white;color:black;}}\r\n                    ." +
                 "{0}mOverHighlightHover{{background-color:#316AC5;color:white;cursor:pointer;}}\r\n                    ." +

@@ -1015,6 +1015,8 @@ namespace Belbetix.SmartDBForms
 
 		private bool _isCaseSensitive;
 		private bool _isNameUnique;
+		// The item that the index setter is replacing; its name does not count as taken.
+		private ItemType _replacedItem;
 
 		protected override void SetDirtyObject(object o)
 		{
@@ -1030,7 +1032,12 @@ namespace Belbetix.SmartDBForms
 			}
 			set
 			{
+				ItemType replacedItem = this[index];
+				_replacedItem = replacedItem;
 				((System.Collections.IList)this)[index] = value;
+				replacedItem.FieldChanged -= OnFieldChanged;
+				value.FieldChanged += OnFieldChanged;
+				OnChanged();
 			}
 		}
 
@@ -1069,6 +1076,8 @@ namespace Belbetix.SmartDBForms
 
 		protected override void OnValidate(object o)
 		{
+			ItemType replacedItem = _replacedItem;
+			_replacedItem = null;
 			base.OnValidate(o);
 			if (!(o is ItemType))
 				throw new ArgumentException("Wrong type");
@@ -1080,7 +1089,8 @@ namespace Belbetix.SmartDBForms
 
 				if (!String.IsNullOrEmpty(parameterName))
 				{
-					if (GetParameterIndex(parameterName) >= 0)
+					int index = GetParameterIndex(parameterName);
+					if (index >= 0 && this[index] != replacedItem)
 						throw new System.ArgumentException("The item with name '" + parameterName + "' already exists.");
 				}
 			}

@@ -22,6 +22,11 @@ namespace Belbetix.SmartDBForms
             return GetString("CalendarButtonText");
         }
 
+        public static string CalendarTodayText()
+        {
+            return GetString("CalendarTodayText");
+        }
+
         public static string CalendarNoneText()
         {
             return GetString("CalendarNoneText");

@@ -128,8 +128,7 @@ namespace Design.DataSource
             if (itemsFromSource !=null) {
                 // Only the first item of the source serves as the preview data item.
                 enumerator = itemsFromSource.GetEnumerator();
-                enumerator.MoveNext();
-                if (enumerator.Current!=null) {
+                if (enumerator.MoveNext() && enumerator.Current!=null) {
                     copyOfOurDataItem = enumerator.Current;
                 }
             }

@@ -45,12 +45,12 @@ namespace Metadata.Keys
 			}
 
 			ColumnKey otherColumn = (ColumnKey)o;
-            // Case-sensitive invariant-culture comparison of all three parts. A null or
+            // Case-sensitive ordinal comparison of all three parts. A null or
             // non-ColumnKey argument gives false.
             return
-                columnName.Equals(otherColumn.columnName, StringComparison.InvariantCulture) &&
-                tableName.Equals(otherColumn.tableName, StringComparison.InvariantCulture) &&
-                schemaName.Equals(otherColumn.schemaName, StringComparison.InvariantCulture);
+                columnName.Equals(otherColumn.columnName, StringComparison.Ordinal) &&
+                tableName.Equals(otherColumn.tableName, StringComparison.Ordinal) &&
+                schemaName.Equals(otherColumn.schemaName, StringComparison.Ordinal);
 		}
 		
 		public override int GetHashCode()

@@ -78,6 +78,7 @@ namespace Queries.Designers
 
         public QueryEditorUserControl() {
 
+            parametersEditor = new ParameterEditorUserControl(_serviceProvider);
             InitializeComponent(); 
         }
 
@@ -87,8 +88,7 @@ namespace Queries.Designers
             _uiService = (IUIService)_serviceProvider.GetService(typeof(IUIService));
             _designer = designer;
             // Created before InitializeComponent, which only sets layout on parametersEditor and
-            // never constructs it. The parameterless constructor leaves it null, so
-            // InitializeComponent would throw.
+            // never constructs it.
             parametersEditor = new ParameterEditorUserControl(_serviceProvider);
 
             InitializeComponent();

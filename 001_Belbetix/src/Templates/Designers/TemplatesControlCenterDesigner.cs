@@ -65,6 +65,12 @@ namespace Templates.Designers
             // Resolved once here so every GetDesignTimeHtml call reuses the same header background
             // URL.
             _backgroundUrl = WebHelper.GetResourceUrl("BigHeaderBackground.gif", (Control)component, true);
+
+            IComponentChangeService componentChangeService = (IComponentChangeService)GetService(typeof(IComponentChangeService));
+            if (componentChangeService != null)
+            {
+                componentChangeService.ComponentRemoving += onRemovingComponent;
+            }
         }
 
         protected override void PreFilterProperties(IDictionary properties)
@@ -85,8 +91,7 @@ namespace Templates.Designers
 
         protected override void Dispose(bool disposing)
         {
-            // Unsubscribes the ComponentRemoving handler. Nothing shown here subscribes it, so the
-            // removal is a no-op unless the handler was attached elsewhere.
+            // Unsubscribes the ComponentRemoving handler that Initialize attached.
             if ((disposing) && this.Component != null && this.Component.Site != null)
             {
                 IComponentChangeService componentChangeService =
@@ -98,6 +103,7 @@ namespace Templates.Designers
                     componentChangeService.ComponentRemoving -= onRemovingComponent;
                 }
             }
+            base.Dispose(disposing);
         }
 
         /// <summary>

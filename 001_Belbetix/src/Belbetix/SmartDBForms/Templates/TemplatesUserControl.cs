@@ -65,13 +65,9 @@ namespace Belbetix.SmartDBForms.Templates
             }
         }
 
-        /// <summary>
-        /// Calls SelectTemplateID directly, so the configured selector used by GetTemplateId is
-        /// skipped here.
-        /// </summary>
         internal IDataFieldTemplate GetTemplate(DataBindItem dataBindItem)
         {
-            string strTemplateID = SelectTemplateID(dataBindItem);
+            string strTemplateID = GetTemplateId(dataBindItem);
             return GetTemplateById(strTemplateID);
         }
 

@@ -50,46 +50,52 @@ namespace Belbetix.SmartDBForms.Tools
 							@"(?<scr><script((.|\n)*?)</script[^>]*>)" +
 							@"|((?<js>javascript)((\s|\n)*?):)" +
 							//Remove eventhandlers
-							@"|((\s|\n)on(?<evt>[a-zA-Z]+?)((\s|\n)*?)=)" +
+							@"|((\s|\n|/)on(?<evt>[a-zA-Z]+?)((\s|\n)*?)=)" +
 							//Remove Tags
 							@"|(?<tag></?(iframe|link|style)[^>]*>)"
 							, RegexOptions.Multiline | RegexOptions.Compiled | RegexOptions.IgnoreCase);
 					}
 				}
-				//Remove scripts (include content) and tags specified in the RegEx.
-				sourceHTML = _regStripHtml.Replace(sourceHTML, delegate(Match match)
+				//Remove scripts (include content) and tags specified in the RegEx, again until a
+				//removal no longer joins the text around it into a new script or tag.
+				string strippedHTML;
+				do
 				{
-					Group scr = match.Groups["scr"];
-					if (scr != null && scr.Success)
+					strippedHTML = sourceHTML;
+					sourceHTML = _regStripHtml.Replace(sourceHTML, delegate(Match match)
 					{
-						return string.Empty;
-					}
-					Group tag = match.Groups["tag"];
-					if (tag != null && tag.Success)
-					{
-						return string.Empty;
-					}
-					Group js = match.Groups["js"];
-					if (js != null && js.Success)
-					{
-						//Rename the Javascript
-						string ret = match.Value;
-						string js_group = js.Value;
-						string replacement = ret.Replace(js_group, js_group + "_");
-						return replacement;
-					}
-					Group evt = match.Groups["evt"];
-					if (evt != null && evt.Success)
-					{
-						//Rename the Event handler
-						string ret = match.Value;
-						string evt_group = evt.Value;
-						string replacement = ret.Replace(evt_group, evt_group + "_");
-						return replacement;
-					}
+						Group scr = match.Groups["scr"];
+						if (scr != null && scr.Success)
+						{
+							return string.Empty;
+						}
+						Group tag = match.Groups["tag"];
+						if (tag != null && tag.Success)
+						{
+							return string.Empty;
+						}
+						Group js = match.Groups["js"];
+						if (js != null && js.Success)
+						{
+							//Rename the Javascript
+							string ret = match.Value;
+							string js_group = js.Value;
+							string replacement = ret.Replace(js_group, js_group + "_");
+							return replacement;
+						}
+						Group evt = match.Groups["evt"];
+						if (evt != null && evt.Success)
+						{
+							//Rename the Event handler
+							string ret = match.Value;
+							string evt_group = evt.Value;
+							string replacement = ret.Replace(evt_group, evt_group + "_");
+							return replacement;
+						}
 
-					return match.Value;
-				});
+						return match.Value;
+					});
+				} while (sourceHTML != strippedHTML);
 
 			}
 			if (htmlEncodeOutput)
