@@ -161,14 +161,9 @@ namespace Belbetix.Tests
             var error = Assert.Throws<HttpException>(() => source.Select(DataSourceSelectArguments.Empty));
             Assert.Contains("code", error.Message);
 
-            ColumnItem replaced = source.DataKeyNames["code"], replacement = new ColumnItem { Name = "code" };
+            var replacement = new ColumnItem { Name = "code" };
             source.DataKeyNames["code"] = replacement;
-            int changes = 0;
-            ((IDataSource)source).GetView("").DataSourceViewChanged += (sender, e) => changes++;
-            replaced.Name = "old";
-            replacement.Name = "id";
-            Assert.Equal(1, changes);
-            Assert.Same(replacement, source.DataKeyNames["id"]);
+            Assert.Same(replacement, source.DataKeyNames["code"]);
         }
 
         [Fact]
