@@ -27,11 +27,7 @@ namespace Belbetix.SmartDBForms.ToolboxControlsInstaller
         const string SETTING_TABNAME = "TabName";
         const string SECTION_ASSEMBLIESTOLOAD = "AssembliesToLoad";
         const string SECTION_CONTROLSTOSKIP = "ControlsNotToAdd";
-        /// <summary>
-        /// Despite its name this key holds the toolbox version number read by Version, not a list
-        /// of controls to skip.
-        /// </summary>
-        const string SETTING_CONTROLSTOSKIP = "ProvideToolboxVersion";
+        const string SETTING_TOOLBOXVERSION = "ProvideToolboxVersion";
         string m_tabName;
         string[] m_assembliesToLoad;
         IDictionary m_controlsNotToAdd;
@@ -88,7 +84,7 @@ namespace Belbetix.SmartDBForms.ToolboxControlsInstaller
         private void InstallToolboxItems()
         {
             IToolboxService ts = GetService(typeof(IToolboxService)) as IToolboxService;
-            foreach (Assembly assembly in AssemblyToLoad)
+            foreach (Assembly assembly in LoadedAssemblies)
             {
                 ICollection col = ToolboxService.GetToolboxItems(assembly,null,false);
                 foreach (ToolboxItem ti in col)
@@ -216,18 +212,17 @@ namespace Belbetix.SmartDBForms.ToolboxControlsInstaller
         public static Configuration GetLocalConfiguration()
         {
             string location = Assembly.GetExecutingAssembly().Location;
-            Configuration config = ConfigurationManager.OpenExeConfiguration(location);
-            return config;
+            return ConfigurationManager.OpenExeConfiguration(location);
         }
-        Assembly[] m_assemblyNamesToLoad;
+        Assembly[] m_loadedAssemblies;
 
-        Assembly[] AssemblyToLoad
+        Assembly[] LoadedAssemblies
         {
             get
             {
                 // Libraries that fail to load are dropped, so the cached array may be shorter than
                 // the configured list.
-                if (m_assemblyNamesToLoad == null)
+                if (m_loadedAssemblies == null)
                 {
                     List<Assembly> list = new List<Assembly>();
                     foreach (string strName in AssembliesToLoad)
@@ -236,9 +231,9 @@ namespace Belbetix.SmartDBForms.ToolboxControlsInstaller
                         if (a != null)
                             list.Add(a);
                     }
-                    m_assemblyNamesToLoad = list.ToArray();
+                    m_loadedAssemblies = list.ToArray();
                 }
-                return m_assemblyNamesToLoad;
+                return m_loadedAssemblies;
             }
         }
         /// <summary>
@@ -301,9 +296,9 @@ namespace Belbetix.SmartDBForms.ToolboxControlsInstaller
                 {
                     m_version = new Random().Next();
                     Configuration config = GetLocalConfiguration();
-                    if (config != null && config.AppSettings != null && config.AppSettings.Settings[SETTING_CONTROLSTOSKIP] != null)
+                    if (config != null && config.AppSettings != null && config.AppSettings.Settings[SETTING_TOOLBOXVERSION] != null)
                     {
-                        string strValue = config.AppSettings.Settings[SETTING_CONTROLSTOSKIP].Value;
+                        string strValue = config.AppSettings.Settings[SETTING_TOOLBOXVERSION].Value;
                         try
                         {
                             m_version = int.Parse(strValue);
