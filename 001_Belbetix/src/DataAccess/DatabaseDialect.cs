@@ -73,7 +73,7 @@ internal class DatabaseDialect
 			} 
 			case "MySQL":
 			{
-				return new cNSqHf2q5NYWACsV6X.MySqlDialect(connection, dbProviderFactory);
+				return new MySql.MySqlDialect(connection, dbProviderFactory);
 			}
 		}
 		return dbProvider;

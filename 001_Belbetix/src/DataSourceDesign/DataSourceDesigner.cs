@@ -20,7 +20,7 @@ using System.Windows.Forms.Design;
 using Belbetix.SmartDBForms;
 using Belbetix.SmartDBForms.DataSource;
 using DataSourceRequests;
-using ndZw1l4WlOQ1hkU3k6Q;
+using DesignHelpers;
 using ProviderSyntax;
 using SchemaUtilities;
 using SearchPanelDialogs;

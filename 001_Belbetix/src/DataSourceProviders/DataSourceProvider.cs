@@ -3,7 +3,7 @@ using System.Web;
 using System.Web.UI.Design;
 using System.Web.UI.Design.WebControls;
 
-namespace Mapv2Tp31imRYu4rIiL
+namespace DataSourceProviders
 {
     /// <summary>
     /// Designer of SmartDBView; the designers of the controls inside it take their preview data

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using WebHelpers;
 
-namespace ndZw1l4WlOQ1hkU3k6Q
+namespace DesignHelpers
 {
     /// <summary>
     /// Design-time helpers shared by the designers: dialogs, the About box, unique control IDs and

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace HJjNdgX32sSfT6Hynu
+namespace GenerateCommandsForms
 {
     /// <summary>
     /// Asks how the Update, Insert and Delete commands are generated: whether the old values are
@@ -54,7 +54,7 @@ namespace HJjNdgX32sSfT6Hynu
         /// <summary>
         /// Sets the initial ConflictDetection choice (true: CompareAllValues).
         /// </summary>
-        public void jeilXJN4T(bool conflictDetection)
+        public void SetConflictDetection(bool conflictDetection)
         {
             chkConflictDetection.Checked = conflictDetection;
         }
@@ -62,7 +62,7 @@ namespace HJjNdgX32sSfT6Hynu
         /// <summary>
         /// Sets the initial OldValuesParameterFormatString.
         /// </summary>
-        public void qr1nE7UWw(string oldValuesParameterFormatString)
+        public void SetOldValuesParameterFormatString(string oldValuesParameterFormatString)
         {
             txtOldValuesFormat.Text = oldValuesParameterFormatString;
         }
@@ -70,7 +70,7 @@ namespace HJjNdgX32sSfT6Hynu
         /// <summary>
         /// The chosen OldValuesParameterFormatString.
         /// </summary>
-        public string HdUPqnIt5()
+        public string GetOldValuesParameterFormatString()
         {
             return txtOldValuesFormat.Text;
         }
@@ -78,7 +78,7 @@ namespace HJjNdgX32sSfT6Hynu
         /// <summary>
         /// The chosen ConflictDetection (true: CompareAllValues).
         /// </summary>
-        public bool qqwDC7aKL()
+        public bool GetConflictDetection()
         {
             return chkConflictDetection.Checked;
         }

@@ -52,7 +52,7 @@ namespace LinkedLabelDesigners {
             PropertyDescriptor descriptor = (PropertyDescriptor)properties["SmartDBControlID"];
             // The property is re-created against this designer type, so the grid reads and writes
             // through the designer's SmartDBControlID and shows the converter's drop-down.
-            descriptor = TypeDescriptor.CreateProperty(GetType(), descriptor, new Attribute[] { new TypeConverterAttribute(typeof(BAy1F8pOBDbQ5N6iOrn.SmartDBControlIdConverter)) });
+            descriptor = TypeDescriptor.CreateProperty(GetType(), descriptor, new Attribute[] { new TypeConverterAttribute(typeof(SmartDBControlIdConverters.SmartDBControlIdConverter)) });
 
             properties["SmartDBControlID"] = descriptor;
         }
@@ -67,7 +67,7 @@ namespace LinkedLabelDesigners {
             set
             {
                 // If the placeholder display text is chosen, clear the value.
-                if (value == BAy1F8pOBDbQ5N6iOrn.SmartDBControlIdConverter.q0dpcDbC6)
+                if (value == SmartDBControlIdConverters.SmartDBControlIdConverter.NotLinkedText)
                 {
                     value = string.Empty;
                 }
@@ -156,7 +156,7 @@ namespace LinkedLabelDesigners {
             /// <summary>
             /// The same converter as the grid is used so the smart tag offers the same choices.
             /// </summary>
-            [TypeConverter(typeof(BAy1F8pOBDbQ5N6iOrn.SmartDBControlIdConverter))]
+            [TypeConverter(typeof(SmartDBControlIdConverters.SmartDBControlIdConverter))]
             [DoNotObfuscate]
             public string SmartDBControlID
             {

@@ -6,7 +6,7 @@ using Belbetix.SmartDBForms;
 using Metadata.Keys;
 using SchemaUtilities;
 
-namespace cNSqHf2q5NYWACsV6X
+namespace MySql
 {
     /// <summary>
     /// Dialect of MySQL and MariaDB: back-tick quoting, and foreign key relations read from

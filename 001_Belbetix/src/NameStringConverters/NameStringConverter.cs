@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace ifw6jZp6du9VKCEJvhr
+namespace NameStringConverters
 {
     /// <summary>
     /// Shows and edits the name of a NameItem as plain text.

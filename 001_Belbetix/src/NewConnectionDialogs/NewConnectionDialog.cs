@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace jMfULM6yOLGju0XITS
+namespace NewConnectionDialogs
 {
     /// <summary>
     /// Asks for the name under which a connection string is saved in the configuration file.
@@ -47,7 +47,7 @@ namespace jMfULM6yOLGju0XITS
         /// <summary>
         /// Sets the name proposed to the user.
         /// </summary>
-        public void qqwDC7aKL(string connectionName)
+        public void SetConnectionName(string connectionName)
         {
             txtName.Text = connectionName;
         }
@@ -55,7 +55,7 @@ namespace jMfULM6yOLGju0XITS
         /// <summary>
         /// The name the user chose.
         /// </summary>
-        public string jYM471xZm()
+        public string GetConnectionName()
         {
             return txtName.Text;
         }

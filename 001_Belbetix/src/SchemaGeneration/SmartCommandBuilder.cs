@@ -15,7 +15,7 @@ using ProviderSyntax;
 using SchemaUtilities;
 using WebHelpers;
 using DataSourceDesign;
-using ndZw1l4WlOQ1hkU3k6Q;
+using DesignHelpers;
 using Metadata.Keys;
 
 namespace SchemaGeneration {

@@ -1,7 +1,7 @@
 using System;
 using Belbetix.SmartDBForms;
 
-namespace BAy1F8pOBDbQ5N6iOrn
+namespace SmartDBControlIdConverters
 {
     /// <summary>
     /// Offers the SmartDBControls of the page to a SmartDBLinkedLabel.
@@ -11,7 +11,7 @@ namespace BAy1F8pOBDbQ5N6iOrn
         /// <summary>
         /// The text that stands for no linked control.
         /// </summary>
-        public static readonly string q0dpcDbC6 = "(Not Linked)";
+        public static readonly string NotLinkedText = "(Not Linked)";
 
         protected override Type TypeForFiltering
         {
@@ -20,7 +20,7 @@ namespace BAy1F8pOBDbQ5N6iOrn
 
         protected override string EMPTY_STRING
         {
-            get { return q0dpcDbC6; }
+            get { return NotLinkedText; }
         }
     }
 }

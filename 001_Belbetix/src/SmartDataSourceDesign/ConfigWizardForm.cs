@@ -16,8 +16,8 @@ using System.Globalization;
 using System.Drawing;
 using Queries.Designers;
 using SchemaGeneration;
-using HJjNdgX32sSfT6Hynu;
-using jMfULM6yOLGju0XITS;
+using GenerateCommandsForms;
+using NewConnectionDialogs;
 
 namespace SmartDataSourceDesign
 {
@@ -351,8 +351,8 @@ namespace SmartDataSourceDesign
             try
             {
                 GenerateCommandsForm sqlWizard = new GenerateCommandsForm();
-                sqlWizard.jeilXJN4T(GetConflictDetection());
-                sqlWizard.qr1nE7UWw(GetOldValuesParameterFormatString());
+                sqlWizard.SetConflictDetection(GetConflictDetection());
+                sqlWizard.SetOldValuesParameterFormatString(GetOldValuesParameterFormatString());
 
                 if (sqlWizard.ShowDialog((IWin32Window)this) != DialogResult.OK)
                     return;
@@ -361,8 +361,8 @@ namespace SmartDataSourceDesign
                 // from the saved data source.
                 SmartCommandBuilder cmdGenerator = new SmartCommandBuilder(serviceProvider, GetSelectedConnection(), this.sqlSelectQueryEditorUserControl1.GetCommandText(), this.sqlSelectQueryEditorUserControl1.GetParameters(), this.dataSource.CreateColumnNameCollection());
 
-                SmartCommandBuilder.QueryStatement cmd = cmdGenerator.GenerateUpdateCommand(sqlWizard.HdUPqnIt5(),
-                    sqlWizard.qqwDC7aKL());
+                SmartCommandBuilder.QueryStatement cmd = cmdGenerator.GenerateUpdateCommand(sqlWizard.GetOldValuesParameterFormatString(),
+                    sqlWizard.GetConflictDetection());
 
                 // A null result clears that editor, so no command generated earlier is left
                 // behind.
@@ -374,7 +374,7 @@ namespace SmartDataSourceDesign
                     this.sqlUpdateQueryEditorUserControl1.SetCommand(String.Empty, new Parameter[0]);
                 }
 
-                cmd = cmdGenerator.GenerateInsertCommand(sqlWizard.HdUPqnIt5(), sqlWizard.qqwDC7aKL());
+                cmd = cmdGenerator.GenerateInsertCommand(sqlWizard.GetOldValuesParameterFormatString(), sqlWizard.GetConflictDetection());
                 if (cmd != null)
                     this.sqlInsertQueryEditorUserControl1.SetCommand(cmd.CommandText, cmd.Parameters);
                 else
@@ -382,7 +382,7 @@ namespace SmartDataSourceDesign
                     //Clear the previous ones
                     this.sqlInsertQueryEditorUserControl1.SetCommand(String.Empty, new Parameter[0]);
                 }
-                cmd = cmdGenerator.GenerateDeleteCommand(sqlWizard.HdUPqnIt5(), sqlWizard.qqwDC7aKL());
+                cmd = cmdGenerator.GenerateDeleteCommand(sqlWizard.GetOldValuesParameterFormatString(), sqlWizard.GetConflictDetection());
                 if (cmd != null)
                     this.sqlDeleteQueryEditorUserControl1.SetCommand(cmd.CommandText, cmd.Parameters);
                 else
@@ -393,8 +393,8 @@ namespace SmartDataSourceDesign
 
                 // The dialog's choices are stored only after generation succeeded. btnOk_Click
                 // writes them to the data source later.
-                SetConflictDetection(sqlWizard.qqwDC7aKL());
-                SetOldValuesParameterFormatString(sqlWizard.HdUPqnIt5());
+                SetConflictDetection(sqlWizard.GetConflictDetection());
+                SetOldValuesParameterFormatString(sqlWizard.GetOldValuesParameterFormatString());
 
                 this.uiService.ShowMessage("Commands were successfully generated");
             }
@@ -423,11 +423,11 @@ namespace SmartDataSourceDesign
             DesignerDataConnection configuredDataConnection;
 
             NewConnectionDialog addConnStringNameForm = new NewConnectionDialog();
-            addConnStringNameForm.qqwDC7aKL(connection.Name);
+            addConnStringNameForm.SetConnectionName(connection.Name);
             if (addConnStringNameForm.ShowDialog((IWin32Window)this) != DialogResult.OK)
                 return;
 
-            string appSettingName = addConnStringNameForm.jYM471xZm();
+            string appSettingName = addConnStringNameForm.GetConnectionName();
 
             try
             {

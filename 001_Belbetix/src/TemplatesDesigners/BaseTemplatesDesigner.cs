@@ -61,7 +61,7 @@ namespace TemplatesDesigners {
                 {
                     // Each definition is tied to the holder and to the template property named by
                     // the descriptor.
-                    TemplateDefinition definition = new TemplateDefinition(this, descriptor.kNN4R3skc, templatesHolder, descriptor.atSDto0M5, false);
+                    TemplateDefinition definition = new TemplateDefinition(this, descriptor.DisplayName, templatesHolder, descriptor.PropertyName, false);
                     definition.SupportsDataBinding = true;
                     this.templateGroup.AddTemplateDefinition(definition);
                 }
@@ -138,7 +138,7 @@ namespace TemplatesDesigners {
 
                 // Only a change to one of the template properties refreshes the type descriptor,
                 // so the property lists are rebuilt.
-                if (e.Member.Name == template.atSDto0M5) 
+                if (e.Member.Name == template.PropertyName) 
                 {
                     hasChanged = true;
                 }
@@ -341,7 +341,7 @@ namespace TemplatesDesigners {
 
                 // The foreign-key flag is applied on every read, so the schema follows the
                 // holder's current setting without being rebuilt.
-                this.schema.jYM471xZm(this.templatesHolder.SupportsForeignKey);
+                this.schema.SetSupportsForeignKey(this.templatesHolder.SupportsForeignKey);
                 return schema;
             }
         }

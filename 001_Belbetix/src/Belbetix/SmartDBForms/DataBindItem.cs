@@ -158,7 +158,7 @@ namespace Belbetix.SmartDBForms
         /// The fields that templates can bind to; the foreign-key ones only for holders that
         /// support foreign keys.
         /// </summary>
-        internal class DataBindItemSchema : ndZw1l4WlOQ1hkU3k6Q.AboutBoxHelper.DataBindingSchema
+        internal class DataBindItemSchema : DesignHelpers.AboutBoxHelper.DataBindingSchema
         {
             private static readonly string[] ForeignKeyFields = { "FKValue", "ParentRows", "ParentTextField", "ParentValueField", "ParentText" };
             private bool supportsForeignKey;
@@ -171,7 +171,7 @@ namespace Belbetix.SmartDBForms
             /// <summary>
             /// Shows or hides the foreign-key fields.
             /// </summary>
-            public void jYM471xZm(bool supportsForeignKey)
+            public void SetSupportsForeignKey(bool supportsForeignKey)
             {
                 this.supportsForeignKey = supportsForeignKey;
             }

@@ -941,7 +941,7 @@ namespace Belbetix.SmartDBForms
 		}
 
 		[DefaultValue("")]
-		[System.ComponentModel.TypeConverter(typeof(ifw6jZp6du9VKCEJvhr.NameStringConverter))]
+		[System.ComponentModel.TypeConverter(typeof(NameStringConverters.NameStringConverter))]
 		public string Name
 		{
 			get

@@ -21,7 +21,7 @@ namespace Belbetix.SmartDBForms
     /// </summary>
     [ToolboxData("<{0}:SmartDBView runat=\"server\"></{0}:SmartDBView>")]
     [ParseChildren(false), PersistChildren(true)]
-    [Designer(typeof(Mapv2Tp31imRYu4rIiL.DataSourceProvider))]
+    [Designer(typeof(DataSourceProviders.DataSourceProvider))]
     public class SmartDBView : DataBoundControl, INamingContainer, IControlRegistry
     {
         private static readonly object EventOperationError = new object();

@@ -118,7 +118,7 @@ namespace Design.DataSource
             bool hasUnsavedChanged = false;
             // Defaults to false outside a parent view designer. The flag is read at render time so
             // it reflects the latest state of the view.
-            Mapv2Tp31imRYu4rIiL.DataSourceProvider containingSmartDBDesigner = GetParentDesigner();
+            DataSourceProviders.DataSourceProvider containingSmartDBDesigner = GetParentDesigner();
             if (containingSmartDBDesigner != null)
             {
                 hasUnsavedChanged = containingSmartDBDesigner.HasUnsavedChanged;
@@ -158,9 +158,9 @@ namespace Design.DataSource
         /// <summary>
         /// Accessor permettant d'avoir l'objet désigner du DataView dans le ContainingSmartDBRepeater dans lequel ce designer.
         /// </summary>
-        internal Mapv2Tp31imRYu4rIiL.DataSourceProvider GetParentDesigner() {
+        internal DataSourceProviders.DataSourceProvider GetParentDesigner() {
             // Returns null if there is no view, no naming container designer, or a designer that
-            // is not a Mapv2Tp31imRYu4rIiL.DataSourceProvider.
+            // is not a DataSourceProviders.DataSourceProvider.
             IControlDesignerView tag = ((IControlDesignerView)this.Tag);
             if (tag == null) {
                 return null;
@@ -171,7 +171,7 @@ namespace Design.DataSource
                 return null;
             }
 
-            Mapv2Tp31imRYu4rIiL.DataSourceProvider designerHelper = namingContainerDesigner as Mapv2Tp31imRYu4rIiL.DataSourceProvider;
+            DataSourceProviders.DataSourceProvider designerHelper = namingContainerDesigner as DataSourceProviders.DataSourceProvider;
 
             return designerHelper;
         }
@@ -184,7 +184,7 @@ namespace Design.DataSource
         IEnumerable IDataSourceProvider.GetResolvedSelectedDataSource() {
             IEnumerable result = null;
 
-            Mapv2Tp31imRYu4rIiL.DataSourceProvider designerHelper = GetParentDesigner();
+            DataSourceProviders.DataSourceProvider designerHelper = GetParentDesigner();
             if (designerHelper==null) {
                 return result;
             }
@@ -208,7 +208,7 @@ namespace Design.DataSource
         /// </summary>
         private Belbetix.SmartDBForms.SmartDBViewMode CurrentMode {
             get {
-                Mapv2Tp31imRYu4rIiL.DataSourceProvider designerHelper = GetParentDesigner();
+                DataSourceProviders.DataSourceProvider designerHelper = GetParentDesigner();
                 // Edit is assumed when there is no parent view designer.
                 if (designerHelper == null) {
                     return Belbetix.SmartDBForms.SmartDBViewMode.Edit;

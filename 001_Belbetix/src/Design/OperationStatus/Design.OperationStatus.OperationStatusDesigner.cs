@@ -185,7 +185,7 @@ namespace Design.OperationStatus
 
         #region IDataBindingSchemaProvider Members
         
-        ndZw1l4WlOQ1hkU3k6Q.AboutBoxHelper.DataBindingSchema schema;
+        DesignHelpers.AboutBoxHelper.DataBindingSchema schema;
 
         /// <summary>
         /// The schema comes from a fixed type, so refreshing is not offered and RefreshSchema does
@@ -204,7 +204,7 @@ namespace Design.OperationStatus
             get {
                 // Created on first request and reused afterwards.
                 if (schema == null) {
-                    schema = new ndZw1l4WlOQ1hkU3k6Q.AboutBoxHelper.DataBindingSchema(typeof(Belbetix.SmartDBForms.OperationStatus.DataItemClass));
+                    schema = new DesignHelpers.AboutBoxHelper.DataBindingSchema(typeof(Belbetix.SmartDBForms.OperationStatus.DataItemClass));
                 }           
                 return schema;
             }
@@ -305,7 +305,7 @@ namespace Design.OperationStatus
 
             [DoNotObfuscate]
             public void ShowAboutBox() {
-                ndZw1l4WlOQ1hkU3k6Q.AboutBoxHelper.ShowAboutBox(GetDesigner().Component);                
+                DesignHelpers.AboutBoxHelper.ShowAboutBox(GetDesigner().Component);                
             }
         }
     }

@@ -30,7 +30,7 @@ using System.Windows.Forms.Design;
 
 using WebHelpers;
 
-using ndZw1l4WlOQ1hkU3k6Q;
+using DesignHelpers;
 
 using Control = System.Web.UI.Control;
 

@@ -9,7 +9,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.Web.UI.Design;
 using Design.DataSource;
-using ndZw1l4WlOQ1hkU3k6Q;
+using DesignHelpers;
 
 namespace Belbetix.SmartDBForms.Converters
 {

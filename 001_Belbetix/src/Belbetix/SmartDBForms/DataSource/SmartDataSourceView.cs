@@ -19,7 +19,7 @@ using WebHelpers;
 using SchemaUtilities;
 using DataAccess;
 using Metadata.Keys;
-using ndZw1l4WlOQ1hkU3k6Q;
+using DesignHelpers;
 
 namespace Belbetix.SmartDBForms.DataSource
 {

@@ -106,7 +106,7 @@ namespace Belbetix.SmartDBForms.Templates
             /// <summary>
             /// The display name.
             /// </summary>
-            public string kNN4R3skc
+            public string DisplayName
             {
                 get { return displayName; }
             }
@@ -114,7 +114,7 @@ namespace Belbetix.SmartDBForms.Templates
             /// <summary>
             /// The name of the template's property.
             /// </summary>
-            public string atSDto0M5
+            public string PropertyName
             {
                 get { return propertyName; }
             }
