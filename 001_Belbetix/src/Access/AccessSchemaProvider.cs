@@ -44,7 +44,7 @@ namespace Access
         /// For each column with a base column and no relation yet, looks up an enforced Access
         /// relationship and adds the parent table and DataRelation.
         /// </summary>
-        public override void ApplyTableSchema(DataTable table, bool option,
+        public override void ApplyTableSchema(DataTable table, bool inDesignMode,
             Belbetix.SmartDBForms.DataSource.SmartDataSourceView view)
         {
             IDictionary columnsHashtable =
@@ -151,7 +151,7 @@ namespace Access
                                         {
                                             parentTable = BuildParentTable(
                                                 referencedObject, null, tableName, null,
-                                                null, null, null, null, null, option,
+                                                null, null, null, null, null, inDesignMode,
                                                 view);
                                         }
                                         catch (DbException)
@@ -183,7 +183,7 @@ namespace Access
                                     {
                                         AddForeignKeyRelation(dataSet,
                                         relationshipName, null, parentColumns, childColumns, null, null,
-                                        null, null, null, null, null, null, option,
+                                        null, null, null, null, null, null, inDesignMode,
                                         view);
                                     }
                                 }
@@ -195,10 +195,10 @@ namespace Access
             }
         }
 
-        public override DataAccess.DatabaseDialect.ResolvedNames GetReferenceNames(string tableName,
-            string columnName, string schemaName)
+        public override DataAccess.DatabaseDialect.ResolvedNames GetReferenceNames(string columnName,
+            string tableName, string schemaName)
         {
-            return base.GetReferenceNames(tableName, columnName, schemaName);
+            return base.GetReferenceNames(columnName, tableName, schemaName);
         }
 
         /// <summary>
@@ -217,17 +217,17 @@ namespace Access
             {
                 return false;
             }
-            int num = 0;
+            int flags = 0;
             try
             {
-                num = convertible.ToInt32(
+                flags = convertible.ToInt32(
                     System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
                 return false;
             }
-            if ((num & 2) == 0)
+            if ((flags & 2) == 0)
             {
                 return true;
             }

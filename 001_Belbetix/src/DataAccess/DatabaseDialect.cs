@@ -94,22 +94,22 @@ internal class DatabaseDialect
 	#region Abstract methods
 	public struct ResolvedNames
 	{
-		public string TableName;
-		public string SchemaName;
-		public string ColumnName;
-		public string RelationName;
+		public string Caption;
+		public string CaptionResId;
+		public string Description;
+		public string DescriptionResId;
 	}
 
-	public virtual ResolvedNames GetReferenceNames(string catalogName, string schemaName, string tableName)
+	public virtual ResolvedNames GetReferenceNames(string columnName, string tableName, string schemaName)
 	{
 		return new ResolvedNames();
 	}
 
-	public virtual void ApplyTableProperties(string catalogName, string schemaName, string tableName, System.Data.PropertyCollection extendedProperties)
+	public virtual void ApplyTableProperties(string columnName, string tableName, string schemaName, System.Data.PropertyCollection extendedProperties)
 	{
 	}
 
-	public virtual void ApplyTableSchema(System.Data.DataTable schemaTable, bool inDesignMode, Belbetix.SmartDBForms.DataSource.SmartDataSourceView designer)
+	public virtual void ApplyTableSchema(System.Data.DataTable schemaTable, bool inDesignMode, Belbetix.SmartDBForms.DataSource.SmartDataSourceView view)
 	{
 	}
 
@@ -178,45 +178,45 @@ internal class DatabaseDialect
 	/// column. Defaults for missing expressions come from resource ids formed from the table name
 	/// with a suffix.
 	/// </summary>
-	protected DataTable BuildParentTable(string tableName, string schemaName, string catalogName, string primaryTextField, string sqlFilter, string primaryKey, string referenceKeyFieldName, string referenceTextField, string captionExpression, bool inDesignMode, Belbetix.SmartDBForms.DataSource.SmartDataSourceView designer)
+	protected DataTable BuildParentTable(string tableName, string schemaName, string quotedTableName, string rowCaptionExpression, string rowDescriptionExpression, string orderBy, string rowCaptionExpressionResId, string rowDescriptionExpressionResId, string orderByResId, bool inDesignMode, Belbetix.SmartDBForms.DataSource.SmartDataSourceView view)
 	{
-		if (string.IsNullOrEmpty(captionExpression))
+		if (string.IsNullOrEmpty(orderByResId))
 		{
-			captionExpression = tableName + DbHelper.OrderBySuffix;
-			PrefixSchema(schemaName, ref captionExpression);
+			orderByResId = tableName + DbHelper.OrderBySuffix;
+			PrefixSchema(schemaName, ref orderByResId);
 		}
 
-		// A localized resource found under the caption id replaces the key passed on to
-		// LoadTableSchema.
-		string captionExpression_INSCA = WebHelper.GetLocalizedResource(captionExpression);
-		if (captionExpression_INSCA != null)
+		// A localized resource found under the order-by resource id replaces the ORDER BY passed
+		// on to LoadTableSchema.
+		string localizedOrderBy = WebHelper.GetLocalizedResource(orderByResId);
+		if (localizedOrderBy != null)
 		{
-			primaryKey = captionExpression_INSCA;
+			orderBy = localizedOrderBy;
 		}
-		DataTable parentTable = DbHelper.LoadTableSchema(catalogName, true, inDesignMode, true, this, primaryKey);
+		DataTable parentTable = DbHelper.LoadTableSchema(quotedTableName, true, inDesignMode, true, this, orderBy);
 
 		// When no text field is given, the first string column is used.
-		if (string.IsNullOrEmpty(primaryTextField))
+		if (string.IsNullOrEmpty(rowCaptionExpression))
 		{
 			foreach (DataColumn col in parentTable.Columns)
 			{
 				if (col.DataType == typeof(string))
 				{
-					primaryTextField = col.ColumnName;
+					rowCaptionExpression = col.ColumnName;
 					break;
 				}
 			}
 		}
 		// Without a string column the caption is built from the primary key columns. When the
 		// table has no key, the provider is asked for key info with a schema-only query.
-		if (string.IsNullOrEmpty(primaryTextField))
+		if (string.IsNullOrEmpty(rowCaptionExpression))
 		{
 			DataColumn[] pKcols = parentTable.PrimaryKey;
 			if ((pKcols == null) || (pKcols.Length == 0))
 			{
 				DbCommand cmd = GetProviderFactory().CreateCommand();
 				cmd.Connection = GetConnection();
-				cmd.CommandText = @"select * from " + catalogName;
+				cmd.CommandText = @"select * from " + quotedTableName;
 				DataTable dtSch = null;
 				using (cmd)
 				using (DbDataReader reader = cmd.ExecuteReader(CommandBehavior.SchemaOnly | CommandBehavior.KeyInfo))
@@ -228,7 +228,7 @@ internal class DatabaseDialect
 					ArrayList keyCols = new ArrayList();
 					foreach (DataRow schRow in dtSch.Rows)
 					{
-						Belbetix.SmartDBForms.FieldSchema fi = new Belbetix.SmartDBForms.FieldSchema(null, (DataRow)schRow);
+						Belbetix.SmartDBForms.FieldSchema fi = new Belbetix.SmartDBForms.FieldSchema(null, schRow);
 						if (fi.IsKey)
 						{
 							DataColumn dc = parentTable.Columns[fi.BaseColumnName];
@@ -255,31 +255,31 @@ internal class DatabaseDialect
 				// joined with "+ ',' +".
 				keys += "ISNULL([" + pKcol.ColumnName + @"],'" + DbHelper.NullMarker + @"')";
 			}
-			primaryTextField = keys;
+			rowCaptionExpression = keys;
 		}
 
-		if (string.IsNullOrEmpty(sqlFilter))
+		if (string.IsNullOrEmpty(rowDescriptionExpression))
 		{
-			sqlFilter = "''";
+			rowDescriptionExpression = "''";
 		}
-		if (string.IsNullOrEmpty(referenceKeyFieldName))
+		if (string.IsNullOrEmpty(rowCaptionExpressionResId))
 		{
-			referenceKeyFieldName = tableName + DbHelper.RowCaptionExpressionSuffix;
-			PrefixSchema(schemaName, ref referenceKeyFieldName);
-		}
-
-		if (string.IsNullOrEmpty(referenceTextField))
-		{
-			referenceTextField = tableName + DbHelper.RowDescriptionExpressionSuffix;
-			PrefixSchema(schemaName, ref referenceTextField);
+			rowCaptionExpressionResId = tableName + DbHelper.RowCaptionExpressionSuffix;
+			PrefixSchema(schemaName, ref rowCaptionExpressionResId);
 		}
 
-		Belbetix.SmartDBForms.DataSource.SmartDataSourceParentTableInfoEventArgs parentTableInfo = new Belbetix.SmartDBForms.DataSource.SmartDataSourceParentTableInfoEventArgs(parentTable, tableName, schemaName, primaryTextField, sqlFilter, referenceKeyFieldName, referenceTextField);
+		if (string.IsNullOrEmpty(rowDescriptionExpressionResId))
+		{
+			rowDescriptionExpressionResId = tableName + DbHelper.RowDescriptionExpressionSuffix;
+			PrefixSchema(schemaName, ref rowDescriptionExpressionResId);
+		}
+
+		Belbetix.SmartDBForms.DataSource.SmartDataSourceParentTableInfoEventArgs parentTableInfo = new Belbetix.SmartDBForms.DataSource.SmartDataSourceParentTableInfoEventArgs(parentTable, tableName, schemaName, rowCaptionExpression, rowDescriptionExpression, rowCaptionExpressionResId, rowDescriptionExpressionResId);
 		// Handlers may change the expressions, but they are called only at run time, so design
 		// time always uses the defaults.
-		if ((!inDesignMode) && (designer != null))
+		if ((!inDesignMode) && (view != null))
 		{
-			designer.OnParentTableInfo(parentTableInfo);
+			view.OnParentTableInfo(parentTableInfo);
 		}
 
 		// The columns are added after the event so they use the final expressions, which are also
@@ -301,66 +301,66 @@ internal class DatabaseDialect
 	/// resource ids, lets handlers adjust them, and links each child column's field schema to the
 	/// relation.
 	/// </summary>
-	protected void AddForeignKeyRelation(DataSet dataSet, string foreignKeyName, string foreignKeySchemaName, DataColumn[] primaryKeyCols, DataColumn[] foreignKeyCols, string primaryKeyCaption, string primaryKeyCaptionResID, string primaryKeyDescription, string primaryKeyDescriptionResID, string foreignKeyCaption, string foreignKeyDescription, string foreignKeyCaptionResID, string foreignKeyDescriptionResID, bool inDesignMode, Belbetix.SmartDBForms.DataSource.SmartDataSourceView designer)
+	protected void AddForeignKeyRelation(DataSet dataSet, string foreignKeyName, string foreignKeySchemaName, DataColumn[] primaryKeyCols, DataColumn[] foreignKeyCols, string caption, string captionResID, string description, string descriptionResID, string nullValueCaption, string nullValueDescription, string nullValueCaptionResID, string nullValueDescriptionResID, bool inDesignMode, Belbetix.SmartDBForms.DataSource.SmartDataSourceView view)
 	{
-		string expKey = foreignKeyName;
+		string relationName = foreignKeyName;
 		int idx = 0;
 		// A name already in the set gets a numeric suffix: a second "FK" becomes "FK1", a third
 		// "FK2".
-		while (dataSet.Relations.Contains(expKey))
+		while (dataSet.Relations.Contains(relationName))
 		{
 			idx++;
-			expKey = foreignKeyName + idx.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			relationName = foreignKeyName + idx.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		}
 
-		DataRelation relation = dataSet.Relations.Add(expKey, primaryKeyCols, foreignKeyCols, false);
+		DataRelation relation = dataSet.Relations.Add(relationName, primaryKeyCols, foreignKeyCols, false);
 
-		if (string.IsNullOrEmpty(primaryKeyCaption))
+		if (string.IsNullOrEmpty(caption))
 		{
-			primaryKeyCaption = foreignKeyName;
-		}
-
-		if (string.IsNullOrEmpty(primaryKeyCaptionResID))
-		{
-			primaryKeyCaptionResID = foreignKeyName + DbHelper.CaptionSuffix;
-			PrefixSchema(foreignKeySchemaName, ref primaryKeyCaptionResID);
-		}
-		if (string.IsNullOrEmpty(foreignKeyCaption))
-		{
-			foreignKeyCaption = string.Empty;
+			caption = foreignKeyName;
 		}
 
-		if (string.IsNullOrEmpty(foreignKeyCaptionResID))
+		if (string.IsNullOrEmpty(captionResID))
 		{
-			foreignKeyCaptionResID = foreignKeyName + DbHelper.NullValueCaptionSuffix;
-			PrefixSchema(foreignKeySchemaName, ref foreignKeyCaptionResID);
+			captionResID = foreignKeyName + DbHelper.CaptionSuffix;
+			PrefixSchema(foreignKeySchemaName, ref captionResID);
+		}
+		if (string.IsNullOrEmpty(nullValueCaption))
+		{
+			nullValueCaption = string.Empty;
 		}
 
-		if (string.IsNullOrEmpty(primaryKeyDescription))
+		if (string.IsNullOrEmpty(nullValueCaptionResID))
 		{
-			primaryKeyDescription = string.Empty;
+			nullValueCaptionResID = foreignKeyName + DbHelper.NullValueCaptionSuffix;
+			PrefixSchema(foreignKeySchemaName, ref nullValueCaptionResID);
 		}
 
-		if (string.IsNullOrEmpty(primaryKeyDescriptionResID))
+		if (string.IsNullOrEmpty(description))
 		{
-			primaryKeyDescriptionResID = foreignKeyName + DbHelper.DescriptionSuffix;
-			PrefixSchema(foreignKeySchemaName, ref primaryKeyDescriptionResID);
+			description = string.Empty;
 		}
 
-		if (string.IsNullOrEmpty(foreignKeyDescription))
+		if (string.IsNullOrEmpty(descriptionResID))
 		{
-			foreignKeyDescription = string.Empty;
-		}
-		if (string.IsNullOrEmpty(foreignKeyDescriptionResID))
-		{
-			foreignKeyDescriptionResID = foreignKeyName + DbHelper.NullValueDescriptionSuffix;
-			PrefixSchema(foreignKeySchemaName, ref foreignKeyDescriptionResID);
+			descriptionResID = foreignKeyName + DbHelper.DescriptionSuffix;
+			PrefixSchema(foreignKeySchemaName, ref descriptionResID);
 		}
 
-		Belbetix.SmartDBForms.DataSource.SmartDataSourceFKInfoEventArgs fkInfo = new Belbetix.SmartDBForms.DataSource.SmartDataSourceFKInfoEventArgs(foreignKeyName, relation, primaryKeyCaption, primaryKeyDescription, primaryKeyCaptionResID, primaryKeyDescriptionResID, foreignKeyCaption, foreignKeyDescription, foreignKeyCaptionResID, foreignKeyDescriptionResID, foreignKeySchemaName);
-		if ((!inDesignMode) && (designer != null))
+		if (string.IsNullOrEmpty(nullValueDescription))
 		{
-			designer.OnFKInfo(fkInfo);
+			nullValueDescription = string.Empty;
+		}
+		if (string.IsNullOrEmpty(nullValueDescriptionResID))
+		{
+			nullValueDescriptionResID = foreignKeyName + DbHelper.NullValueDescriptionSuffix;
+			PrefixSchema(foreignKeySchemaName, ref nullValueDescriptionResID);
+		}
+
+		Belbetix.SmartDBForms.DataSource.SmartDataSourceFKInfoEventArgs fkInfo = new Belbetix.SmartDBForms.DataSource.SmartDataSourceFKInfoEventArgs(foreignKeyName, relation, caption, description, captionResID, descriptionResID, nullValueCaption, nullValueDescription, nullValueCaptionResID, nullValueDescriptionResID, foreignKeySchemaName);
+		if ((!inDesignMode) && (view != null))
+		{
+			view.OnFKInfo(fkInfo);
 		}
 
 		relation.ExtendedProperties[DbHelper.CaptionKey] = fkInfo.ForeignKeyCaption;

@@ -153,42 +153,42 @@ namespace SchemaGeneration {
                 }
                 throw new ApplicationException("The DataKeyNames property contains the following invalid column names - " + errorKeys);
             }
-            Hashtable knownColumnTables = new Hashtable();
-            string curTableKey, tableEscapedName;
-            string dbTableName;
-            ColumnKey curTableKeyCols;
+            Hashtable knownColumns = new Hashtable();
+            string curTableKey, escapedColumnName;
+            string baseColumnName;
+            ColumnKey columnKey;
             bool keyFound = false;
             foreach (DataColumn column in tableSchema.Columns) {
                 FieldSchema f = DbHelper.TryGetFieldSchema(column);
                 // The quoted qualified table name is the grouping key, so columns from joined
                 // tables end up in separate statements.
                 curTableKey = GetQualifiedTableName(f);
-                dbTableName = f.BaseColumnName;
+                baseColumnName = f.BaseColumnName;
                 // Computed or expression columns with no base table give an empty name and are
                 // left out of every generated statement.
                 if (!string.IsNullOrEmpty(curTableKey)) {
                     // A column is identified by base column, table and schema, so the same base
                     // column selected twice under two aliases is mapped only once.
-                    curTableKeyCols = new ColumnKey(dbTableName, f.BaseTableName, f.BaseSchemaName);
-                    if (!knownColumnTables.ContainsKey(curTableKeyCols)) {
-                        knownColumnTables.Add(curTableKeyCols, string.Empty);
-                        tableEscapedName = EscapeDbTableName(dbTableName);
-                        ColumnMapping tableSchemaProvider = new ColumnMapping(f, this.connection.ProviderName, tableEscapedName);
-                        TableKeyInfo tableSchemaRelation = (this.htTableToColumnsMap[curTableKey] as TableKeyInfo);
-                        if (tableSchemaRelation == null) {
-                            tableSchemaRelation = new TableKeyInfo();
-                            this.htTableToColumnsMap[curTableKey] = tableSchemaRelation;
+                    columnKey = new ColumnKey(baseColumnName, f.BaseTableName, f.BaseSchemaName);
+                    if (!knownColumns.ContainsKey(columnKey)) {
+                        knownColumns.Add(columnKey, string.Empty);
+                        escapedColumnName = EscapeColumnName(baseColumnName);
+                        ColumnMapping columnMapping = new ColumnMapping(f, this.connection.ProviderName, escapedColumnName);
+                        TableKeyInfo tableInfo = (this.htTableToColumnsMap[curTableKey] as TableKeyInfo);
+                        if (tableInfo == null) {
+                            tableInfo = new TableKeyInfo();
+                            this.htTableToColumnsMap[curTableKey] = tableInfo;
                         }
-                        tableSchemaRelation.Columns.Add(tableSchemaProvider);
-                        if (tableSchemaProvider.Schema.IsKey) {
-                            tableSchemaRelation.HasKey = true;
+                        tableInfo.Columns.Add(columnMapping);
+                        if (columnMapping.Schema.IsKey) {
+                            tableInfo.HasKey = true;
                             keyFound = true;
                         }
                     }
                 }
             }
             // An empty map means no selected column could be traced to a base table.
-            if (knownColumnTables.Count == 0) {
+            if (knownColumns.Count == 0) {
                 throw new ApplicationException("There are no selected columns");
             }
             // At least one key is required across all tables, yet a table with no key of its own
@@ -443,7 +443,7 @@ namespace SchemaGeneration {
         /// Quotes the name of a column. If quoting fails the column name is returned as "[columnName]"
         /// </summary>
         /// <param name="columnName">Name of the column.</param>
-        private string EscapeDbTableName(string columnName) {
+        private string EscapeColumnName(string columnName) {
             try {
                 return this.schemaProvider.QuoteIdentifier(columnName);
             } catch (Exception) {
@@ -509,17 +509,16 @@ namespace SchemaGeneration {
         /// Maps a field schema to its escaped column name and parameter names.
         /// </summary>
         public class ColumnMapping {
-            private string parameterEscapedName;
+            private string providerName;
             private FieldSchema dataSchema;
             private string escapedName;
-            private string sqlParamMarker;
+            private string placeholder;
             private string escapedParamName;
 
             public ColumnMapping(FieldSchema fieldSchema, string providerName, string escapedName) {
                 this.dataSchema = fieldSchema;
-                // This field holds the provider name, not a parameter name; it picks the
-                // placeholder syntax.
-                this.parameterEscapedName = providerName;
+                // The provider name picks the placeholder syntax.
+                this.providerName = providerName;
                 this.escapedName = escapedName;
             }
 
@@ -528,7 +527,7 @@ namespace SchemaGeneration {
 
             public string ProviderName {
                 get {
-                    return parameterEscapedName;
+                    return providerName;
                 }
             }
 
@@ -550,10 +549,10 @@ namespace SchemaGeneration {
             /// </summary>
             public string Placeholder {
                 get {
-                    if (sqlParamMarker == null) {
-                        sqlParamMarker = GetPlaceholder(null);
+                    if (placeholder == null) {
+                        placeholder = GetPlaceholder(null);
                     }
-                    return sqlParamMarker;
+                    return placeholder;
                 }
             }
 

@@ -29,7 +29,7 @@ namespace SqlServer
 		/// <summary>
 		/// Defaults to 9, so an empty or unparsable version string takes the newer query syntax.
 		/// </summary>
-		private int _serverVersion = 9;
+		private int _serverVersion = SQLSERVER_2005_VERSION;
 
 		/// <summary>
 		/// Constructor
@@ -71,10 +71,10 @@ namespace SqlServer
 			DataAccess.DatabaseDialect.ResolvedNames names = new DataAccess.DatabaseDialect.ResolvedNames();
 			DataTable table = GetTableFunctionTableSchema(tableName, schemaName);
 
-			names.TableName = SchemaUtilities.DbHelper.GetExtendedPropertyValue(table, columnName, SchemaUtilities.DbHelper.CaptionKey, "COLUMN");
-			names.SchemaName = SchemaUtilities.DbHelper.GetExtendedPropertyValue(table, columnName, SchemaUtilities.DbHelper.CaptionResIdKey, "COLUMN");
-			names.ColumnName = SchemaUtilities.DbHelper.GetExtendedPropertyValue(table, columnName, SchemaUtilities.DbHelper.DescriptionKey, "COLUMN");
-			names.RelationName = SchemaUtilities.DbHelper.GetExtendedPropertyValue(table, columnName, SchemaUtilities.DbHelper.DescriptionResIdKey, "COLUMN");
+			names.Caption = SchemaUtilities.DbHelper.GetExtendedPropertyValue(table, columnName, SchemaUtilities.DbHelper.CaptionKey, "COLUMN");
+			names.CaptionResId = SchemaUtilities.DbHelper.GetExtendedPropertyValue(table, columnName, SchemaUtilities.DbHelper.CaptionResIdKey, "COLUMN");
+			names.Description = SchemaUtilities.DbHelper.GetExtendedPropertyValue(table, columnName, SchemaUtilities.DbHelper.DescriptionKey, "COLUMN");
+			names.DescriptionResId = SchemaUtilities.DbHelper.GetExtendedPropertyValue(table, columnName, SchemaUtilities.DbHelper.DescriptionResIdKey, "COLUMN");
 
 			return names;
 		}
@@ -84,7 +84,7 @@ namespace SqlServer
 		/// Adds a lookup relation and its parent table to the data set for each data column that is
 		/// the child side of a database foreign key.
 		/// </summary>
-		public override void ApplyTableSchema(DataTable dataTable, bool isFrontEnd, Belbetix.SmartDBForms.DataSource.SmartDataSourceView eventbehavior)
+		public override void ApplyTableSchema(DataTable dataTable, bool inDesignMode, Belbetix.SmartDBForms.DataSource.SmartDataSourceView view)
 		{
 			IDictionary columnToFieldScheme = SchemaUtilities.DbHelper.GetPhysicalColumns(dataTable);
 			DataSet dataset = dataTable.DataSet;
@@ -116,12 +116,12 @@ namespace SqlServer
 					// sp_fkeys; nothing is added then.
 					if (foreignKeys.Rows.Count > 0)
 					{
-						DataRow[] it = foreignKeys.Select("FKCOLUMN_NAME='" + SchemaUtilities.DbHelper.EscapeSqlLiteral(columnName) + "'");
-						if (it.Length > 0)
+						DataRow[] columnKeyRows = foreignKeys.Select("FKCOLUMN_NAME='" + SchemaUtilities.DbHelper.EscapeSqlLiteral(columnName) + "'");
+						if (columnKeyRows.Length > 0)
 						{
-							string foreignKeyName = (string)it[0]["FK_NAME"];
-							string parentTableName = (string)it[0]["PKTABLE_NAME"];
-							string parentSchemaName = (string)it[0]["PKTABLE_OWNER"];
+							string foreignKeyName = (string)columnKeyRows[0]["FK_NAME"];
+							string parentTableName = (string)columnKeyRows[0]["PKTABLE_NAME"];
+							string parentSchemaName = (string)columnKeyRows[0]["PKTABLE_OWNER"];
 							string parentTableRealName = QuoteQualifiedName(parentTableName, parentSchemaName);
 
 							// A composite key yields one sp_fkeys row per column pair, all sharing
@@ -187,7 +187,7 @@ namespace SqlServer
 
 									try
 									{
-										parentTable = BuildParentTable(parentTableName, parentSchemaName, parentTableRealName, rowCaptionExpression, rowDescriptionExpression, orderBy, rowCaptionExpressionResId, rowDescriptionExpressionResId, orderByResId, isFrontEnd, eventbehavior);
+										parentTable = BuildParentTable(parentTableName, parentSchemaName, parentTableRealName, rowCaptionExpression, rowDescriptionExpression, orderBy, rowCaptionExpressionResId, rowDescriptionExpressionResId, orderByResId, inDesignMode, view);
 									}
 									catch (DbException)
 									{
@@ -232,7 +232,7 @@ namespace SqlServer
 									string nullValueDescription       = SchemaUtilities.DbHelper.GetExtendedPropertyValue(extendedProperties, foreignKeyName, SchemaUtilities.DbHelper.NullValueDescriptionKey, "CONSTRAINT");
 									string nullValueDescriptionResId  = SchemaUtilities.DbHelper.GetExtendedPropertyValue(extendedProperties, foreignKeyName, SchemaUtilities.DbHelper.NullValueDescriptionResIdKey, "CONSTRAINT");
 
-									AddForeignKeyRelation(dataset, foreignKeyName, columnSchemaName, parentColumns, childColumns, caption, captionResId, description, descriptionResId, nullValueCaption, nullValueDescription, nullValueCaptionResId, nullValueDescriptionResId, isFrontEnd, eventbehavior);
+									AddForeignKeyRelation(dataset, foreignKeyName, columnSchemaName, parentColumns, childColumns, caption, captionResId, description, descriptionResId, nullValueCaption, nullValueDescription, nullValueCaptionResId, nullValueDescriptionResId, inDesignMode, view);
 								}
 							}
 						}
@@ -293,8 +293,6 @@ namespace SqlServer
 		/// </summary>
 		private DataTable GetFunctionExtProps(string tableName, string schemaName, string constraintName)
 		{
-			DataTable table = null;
-
 			// setup sql statment
 			StringBuilder SQL = null;
 			// Version 9 and later name the first level type 'schema'; earlier servers only accept
@@ -310,9 +308,7 @@ namespace SqlServer
 			SQL.Replace("@ConstraintName", SchemaUtilities.DbHelper.EscapeSqlLiteral(constraintName));
 
 			// execute query
-			table = SchemaUtilities.DbHelper.FillTableFromQuery(SQL.ToString(), connection, providerFactory);
-
-			return table;
+			return SchemaUtilities.DbHelper.FillTableFromQuery(SQL.ToString(), connection, providerFactory);
 		}
 
 		/// <summary>

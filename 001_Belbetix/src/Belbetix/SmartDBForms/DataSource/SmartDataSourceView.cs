@@ -828,27 +828,27 @@ namespace Belbetix.SmartDBForms.DataSource
 				if (dialect != null && !string.IsNullOrEmpty(baseColumnName) && !string.IsNullOrEmpty(baseTableName) && !designTime)
 				{
 					DatabaseDialect.ResolvedNames names = dialect.GetReferenceNames(baseColumnName, baseTableName, baseSchemaName);
-					caption = names.TableName;
+					caption = names.Caption;
 					if (string.IsNullOrEmpty(caption))
 					{
 						caption = fieldSchema.ColumnName;
 					}
-					description = names.ColumnName;
-					if (string.IsNullOrEmpty(names.SchemaName))
+					description = names.Description;
+					if (string.IsNullOrEmpty(names.CaptionResId))
 					{
 						// Fallback resource key: table Orders and column CustomerID give
 						// "Orders.CustomerID" plus CaptionSuffix, and then PrefixSchema applies
 						// the base schema name.
-						names.SchemaName = baseTableName + "." + baseColumnName + DbHelper.CaptionSuffix;
-						dialect.PrefixSchema(baseSchemaName, ref names.SchemaName);
+						names.CaptionResId = baseTableName + "." + baseColumnName + DbHelper.CaptionSuffix;
+						dialect.PrefixSchema(baseSchemaName, ref names.CaptionResId);
 					}
-					if (string.IsNullOrEmpty(names.RelationName))
+					if (string.IsNullOrEmpty(names.DescriptionResId))
 					{
-						names.RelationName = baseTableName + "." + baseColumnName + DbHelper.DescriptionSuffix;
-						dialect.PrefixSchema(baseSchemaName, ref names.RelationName);
+						names.DescriptionResId = baseTableName + "." + baseColumnName + DbHelper.DescriptionSuffix;
+						dialect.PrefixSchema(baseSchemaName, ref names.DescriptionResId);
 					}
-					captionResId = names.SchemaName;
-					descriptionResId = names.RelationName;
+					captionResId = names.CaptionResId;
+					descriptionResId = names.DescriptionResId;
 				}
 				else
 				{
