@@ -57,7 +57,7 @@ namespace DataFieldConverters {
             }
             else
             {
-                return (string)originalObj;
+                return originalObj;
             }
         }
 

@@ -240,8 +240,7 @@ namespace DataSourceDesign
             // new key, for example "cs/System.Data.SqlClient/True/SELECT * FROM T". The comparison
             // is case-insensitive, so a select command that differs only in letter case still
             // matches the cache.
-            string key = ConnectionString + "/" + providerKey + "/" + ExtractFKRelations.ToString(CultureInfo.InvariantCulture) + "/" + SelectCommand;
-            return key;
+            return ConnectionString + "/" + providerKey + "/" + ExtractFKRelations.ToString(CultureInfo.InvariantCulture) + "/" + SelectCommand;
         }
 
         private DataTable GetSchemaTable(bool useSampleData)
@@ -265,10 +264,10 @@ namespace DataSourceDesign
                     DataTable structure = DesignerState[ExtractStructureFKRelations] as DataTable;
                     foreach (DataColumn column in table.Columns)
                     {
-                        DataRow rows = DbHelper.FindSchemaRowByColumn(column, structure);
+                        DataRow schemaRow = DbHelper.FindSchemaRowByColumn(column, structure);
 
-                        FieldSchema hs = new FieldSchema(column, rows, true);
-                        DbHelper.SetFieldSchema(hs, column);
+                        FieldSchema fieldSchema = new FieldSchema(column, schemaRow, true);
+                        DbHelper.SetFieldSchema(fieldSchema, column);
                     }
                     this.structureOnlyTable = table;
                 }
@@ -477,8 +476,7 @@ namespace DataSourceDesign
             }
 
             // Generate the design-time content
-            string content = CreatePlaceHolderDesignTimeHtml(message);
-            return content;
+            return CreatePlaceHolderDesignTimeHtml(message);
         }
 
         protected override void OnClick(DesignerRegionMouseEventArgs e)
@@ -565,17 +563,17 @@ namespace DataSourceDesign
             get
             {
                 // TemplateValueHolder is declared without new. This compiles only because it is a
-                // struct whose instance fields are exactly ViewName, Parameters and Operation. A
+                // struct whose instance fields are exactly CommandText, Parameters and Operation. A
                 // field added to it must also be assigned here and in the three getters below.
                 TemplateValueHolder Query;
-                Query.ViewName = SelectCommand;
+                Query.CommandText = SelectCommand;
                 Query.Parameters = GetDataSource().SelectParameters;
                 Query.Operation = DataSourceOperation.Select;
                 return Query;
             }
             // Only the command text is written back. Parameters holds the data source's own
             // collection object, so edits the editor makes to it are already in place.
-            set { SelectCommand = value.ViewName; }
+            set { SelectCommand = value.CommandText; }
         }
 
         [DoNotObfuscate]
@@ -606,7 +604,7 @@ namespace DataSourceDesign
             get
             {
                 TemplateValueHolder Query;
-                Query.ViewName = GetDataSource().UpdateCommand;
+                Query.CommandText = GetDataSource().UpdateCommand;
                 Query.Parameters = GetDataSource().UpdateParameters;
                 Query.Operation = DataSourceOperation.Update;
                 return Query;
@@ -614,7 +612,7 @@ namespace DataSourceDesign
             // Unlike SelectQuery, this writes straight to the component, without refreshing the
             // design-time HTML or raising DataSourceChanged. The same holds for InsertQuery and
             // DeleteQuery.
-            set { GetDataSource().UpdateCommand = value.ViewName; }
+            set { GetDataSource().UpdateCommand = value.CommandText; }
         }
 
         [Category("smartDBforms.NET properties")]
@@ -629,12 +627,12 @@ namespace DataSourceDesign
             get
             {
                 TemplateValueHolder Query;
-                Query.ViewName = GetDataSource().InsertCommand;
+                Query.CommandText = GetDataSource().InsertCommand;
                 Query.Parameters = GetDataSource().InsertParameters;
                 Query.Operation = DataSourceOperation.Insert;
                 return Query;
             }
-            set { GetDataSource().InsertCommand = value.ViewName; }
+            set { GetDataSource().InsertCommand = value.CommandText; }
         }
 
         [Category("smartDBforms.NET properties")]
@@ -649,12 +647,12 @@ namespace DataSourceDesign
             get
             {
                 TemplateValueHolder Query;
-                Query.ViewName = GetDataSource().DeleteCommand;
+                Query.CommandText = GetDataSource().DeleteCommand;
                 Query.Parameters = GetDataSource().DeleteParameters;
                 Query.Operation = DataSourceOperation.Delete;
                 return Query;
             }
-            set { GetDataSource().DeleteCommand = value.ViewName; }
+            set { GetDataSource().DeleteCommand = value.CommandText; }
         }
 
         #endregion
@@ -683,7 +681,7 @@ namespace DataSourceDesign
             return DbProviderFactories.GetFactory(providerName);
         }
 
-        internal static DbConnection CreateDesignTimeConnection(IServiceProvider serviceProvider, DesignerDataConnection connectionString)
+        internal static DbConnection CreateDesignTimeConnection(IServiceProvider serviceProvider, DesignerDataConnection connectionInfo)
         {
             if (serviceProvider == null)
             {
@@ -694,13 +692,13 @@ namespace DataSourceDesign
             IDataEnvironment dataEnvironment = (IDataEnvironment) serviceProvider.GetService(typeof (IDataEnvironment));
             // A new DesignerDataConnection is built to fill in the provider, keeping the original
             // name and connection string.
-            if (string.IsNullOrEmpty(connectionString.ProviderName))
+            if (string.IsNullOrEmpty(connectionInfo.ProviderName))
             {
-                connectionString = new DesignerDataConnection(connectionString.Name, "System.Data.SqlClient", connectionString.ConnectionString);
+                connectionInfo = new DesignerDataConnection(connectionInfo.Name, "System.Data.SqlClient", connectionInfo.ConnectionString);
             }
 
             // will return existing connection if same providerInvariantName and ConnectionString specified
-            return dataEnvironment.GetDesignTimeConnection(connectionString);
+            return dataEnvironment.GetDesignTimeConnection(connectionInfo);
         }
 
         private string AddValidatedTextBox(Panel searchPanel, ValidationDataType type, string minValue, string maxValue, string nombreFrase, string inputID)

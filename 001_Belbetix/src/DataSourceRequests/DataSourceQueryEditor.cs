@@ -11,7 +11,7 @@ namespace DataSourceRequests
 {
     /// <summary>
     /// Edits a command of the data source designer (SelectQuery, UpdateQuery, ...) in a dialog that
-    /// hosts the query editor: the command text comes back in ViewName, and the parameters are
+    /// hosts the query editor: the command text comes back in CommandText, and the parameters are
     /// written into the data source's own collection.
     /// </summary>
     internal class DataSourceQueryEditor : UITypeEditor
@@ -33,7 +33,7 @@ namespace DataSourceRequests
                 return value;
             }
             TemplateValueHolder query = (TemplateValueHolder)value;
-            QueryEditorUserControl editor = new QueryEditorUserControl(provider, designer, query.ViewName, query.Parameters, query.Operation);
+            QueryEditorUserControl editor = new QueryEditorUserControl(provider, designer, query.CommandText, query.Parameters, query.Operation);
             editor.Dock = DockStyle.Fill;
             editor.SetConnection(designer.ProviderName, designer.ConnectionString);
 
@@ -66,7 +66,7 @@ namespace DataSourceRequests
                     return value;
                 }
             }
-            query.ViewName = editor.GetCommandText();
+            query.CommandText = editor.GetCommandText();
             query.Parameters.Clear();
             foreach (System.Web.UI.WebControls.Parameter parameter in editor.GetParameters())
             {

@@ -57,18 +57,15 @@ internal class JSLinkDesigner : System.Web.UI.Design.ControlDesigner
 	{
 		// The file name is HTML-encoded because it is spliced into markup; a quote or angle
 		// bracket in it would otherwise break the placeholder.
-		string encodedWatermark = System.Web.HttpUtility.HtmlEncode(((SmartJSLink)this.Component).JSFile);
+		string encodedJSFile = System.Web.HttpUtility.HtmlEncode(((SmartJSLink)this.Component).JSFile);
 
-		string designTimeHtml = "<span style='color:InfoText;background-color:InfoBackground'>[ JSFile='"+encodedWatermark+"' ]</span>";
-		string designTimeContent = CreatePlaceHolderDesignTimeHtml(designTimeHtml);
-		string retVal = designTimeContent;
-		return retVal;
+		string designTimeHtml = "<span style='color:InfoText;background-color:InfoBackground'>[ JSFile='"+encodedJSFile+"' ]</span>";
+		return CreatePlaceHolderDesignTimeHtml(designTimeHtml);
 	}
 
 	public override string GetPersistenceContent()
 	{
-		string retVal = base.GetPersistenceContent();
-		return retVal;
+		return base.GetPersistenceContent();
 	}
 
 	private class JSLinkActionList : System.ComponentModel.Design.DesignerActionList

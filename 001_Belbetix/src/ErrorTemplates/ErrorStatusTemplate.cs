@@ -20,7 +20,7 @@ namespace ErrorTemplates
         protected override void InstantiateInImplementation(Control container)
         {
             Label label = new Label();
-            label.TemplateControl = (TemplateControl)OwnerPage;
+            label.TemplateControl = OwnerPage;
             label.ApplyStyleSheetSkin(OwnerPage);
             label.ID = "ErrorMessage";
             label.ForeColor = Color.White;

@@ -29,16 +29,12 @@ namespace LinkedLabelDesigners {
 
         public override string GetDesignTimeHtml()
         {
-            SmartDBLinkedLabel control = linkedLabel;
-
             // The placeholder is rendered on the label itself before the base HTML is taken, so
             // the design surface shows that state.
-            control.RenderPlaceholder();
+            linkedLabel.RenderPlaceholder();
 
             // Get the control's HTML and return it as the markup for the control.
-            string html = base.GetDesignTimeHtml();
-
-            return html;
+            return base.GetDesignTimeHtml();
         }
 
         // Override the PreFilterProperties method to specify the TypeConverter

@@ -57,13 +57,13 @@ base(designer.Component)
                 ShowLabel = false;
 
                 // This needs a sited component; without a site it throws a NullReferenceException.
-                IServiceProvider socket = designer.Component.Site;
-                IDesignerHost host = (IDesignerHost)socket.GetService(typeof(IDesignerHost));
+                IServiceProvider site = designer.Component.Site;
+                IDesignerHost host = (IDesignerHost)site.GetService(typeof(IDesignerHost));
                 WebFormsRootDesigner rootDesigner = designer.RootDesigner;
                 Belbetix.SmartDBForms.SmartDBLinkedLabel linkedLabel = new Belbetix.SmartDBForms.SmartDBLinkedLabel();
                 // The new label is tied by the control's current ID; if the ID later changes, the
                 // link is not updated here.
-                linkedLabel.SmartDBControlID = ((Belbetix.SmartDBForms.SmartDBControl)(object)designer.Component).ID;
+                linkedLabel.SmartDBControlID = ((Belbetix.SmartDBForms.SmartDBControl)designer.Component).ID;
                 // The label is inserted right before the control in the page markup.
                 rootDesigner.AddControlToDocument(linkedLabel, (System.Web.UI.Control)designer.Component, ControlLocation.Before);
             }
@@ -73,7 +73,7 @@ base(designer.Component)
             {
                 get
                 {
-                    return ((Belbetix.SmartDBForms.SmartDBControl)(object)designer.Component).ShowLabel;
+                    return ((Belbetix.SmartDBForms.SmartDBControl)designer.Component).ShowLabel;
                 }
                 set
                 {

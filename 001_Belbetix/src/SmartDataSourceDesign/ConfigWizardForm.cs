@@ -211,7 +211,7 @@ namespace SmartDataSourceDesign
 
         private void btnNewConnection_Click(object sender, EventArgs e)
         {
-            DesignerDataConnection connection = dataEnvironment.BuildConnection((IWin32Window)this, null);
+            DesignerDataConnection connection = dataEnvironment.BuildConnection(this, null);
             if (connection != null)
             {
                 SelectConnection(connection, true);
@@ -354,7 +354,7 @@ namespace SmartDataSourceDesign
                 sqlWizard.SetConflictDetection(GetConflictDetection());
                 sqlWizard.SetOldValuesParameterFormatString(GetOldValuesParameterFormatString());
 
-                if (sqlWizard.ShowDialog((IWin32Window)this) != DialogResult.OK)
+                if (sqlWizard.ShowDialog(this) != DialogResult.OK)
                     return;
 
                 // Commands are built from the Select editor's current text and parameters, not
@@ -424,14 +424,14 @@ namespace SmartDataSourceDesign
 
             NewConnectionDialog addConnStringNameForm = new NewConnectionDialog();
             addConnStringNameForm.SetConnectionName(connection.Name);
-            if (addConnStringNameForm.ShowDialog((IWin32Window)this) != DialogResult.OK)
+            if (addConnStringNameForm.ShowDialog(this) != DialogResult.OK)
                 return;
 
             string appSettingName = addConnStringNameForm.GetConnectionName();
 
             try
             {
-                configuredDataConnection = dataEnvironment.ConfigureConnection((IWin32Window)this, connection, appSettingName);
+                configuredDataConnection = dataEnvironment.ConfigureConnection(this, connection, appSettingName);
             }
             catch (Exception exc)
             {
@@ -523,9 +523,9 @@ namespace SmartDataSourceDesign
             tabConfig.TabPages.Remove(tabDelete);
             tabConfig.TabPages.Remove(tabFilter);
 
-            foreach (DesignerDataConnection dbcol in this.dataEnvironment.Connections)
+            foreach (DesignerDataConnection connection in this.dataEnvironment.Connections)
             {
-                listConnections.Items.Add(new ConnectionItem(dbcol));
+                listConnections.Items.Add(new ConnectionItem(connection));
             }
 
             DesignerDataConnection dataConnection = null;
@@ -626,15 +626,15 @@ namespace SmartDataSourceDesign
         private void refreshFilterParameters_Click(object sender, EventArgs e)
         {
             #region Refresh
-            string Fsss = this.txtFilterExpression.Text;
-            if (String.IsNullOrEmpty(Fsss))
+            string filterExpression = this.txtFilterExpression.Text;
+            if (String.IsNullOrEmpty(filterExpression))
                 return;
 
             // Adds one parameter per missing index, numbered on from the current count. With max
             // index 2 and one parameter, total is 3, so param1 and param2 are added. When there
             // are already as many parameters as indexes, lastIndex is zero or negative and nothing
             // is added. Existing parameters are never renamed or removed.
-            int num = GetMaxParameterIndex(Fsss);
+            int num = GetMaxParameterIndex(filterExpression);
 
             Parameter[] parameters = this.filterParametersEditor.GetParameters();
             int params_Count = parameters != null ? parameters.Length : 0;
@@ -659,10 +659,10 @@ namespace SmartDataSourceDesign
         /// Returns the highest placeholder index in the text, or -1 when the text is empty or has
         /// no placeholder. For "{0} and {2,10:0.00}" it returns 2.
         /// </summary>
-        private int GetMaxParameterIndex(string Fsss)
+        private int GetMaxParameterIndex(string filterExpression)
         {
             int num = -1;
-            if (String.IsNullOrEmpty(Fsss))
+            if (String.IsNullOrEmpty(filterExpression))
                 return num;
 
             //Placeholders may carry an alignment and/or format specification, e.g.
@@ -672,7 +672,7 @@ namespace SmartDataSourceDesign
             //{0,20:0.00}
             //only the index is taken into account.
             System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(@"\{(\d+)(?:\,.*?)?(?:\:.*?)?\}", System.Text.RegularExpressions.RegexOptions.Multiline);
-            System.Text.RegularExpressions.MatchCollection matchCollection = reg.Matches(Fsss);
+            System.Text.RegularExpressions.MatchCollection matchCollection = reg.Matches(filterExpression);
 
             String daStrg;
             int daInt;

@@ -35,10 +35,8 @@ namespace TemplateHolderDesigners
                     new DesignerActionListCollection();
                 // The holder's own list is added first so its items come before those of the base
                 // designer.
-                DesignerActionList value = new TemplateHolderDesigner.TemplateHolderActionList(this);
-                designerActionListCollection.Add(value);
-                DesignerActionListCollection actionLists = base.ActionLists;
-                designerActionListCollection.AddRange(actionLists);
+                designerActionListCollection.Add(new TemplateHolderDesigner.TemplateHolderActionList(this));
+                designerActionListCollection.AddRange(base.ActionLists);
                 return designerActionListCollection;
             }
         }

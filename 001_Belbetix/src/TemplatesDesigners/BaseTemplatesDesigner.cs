@@ -415,7 +415,7 @@ namespace TemplatesDesigners {
             {
                 get
                 {
-                    return ((BaseTemplatesHolder)(object)designer.Component).SupportsForeignKey;
+                    return ((BaseTemplatesHolder)designer.Component).SupportsForeignKey;
                 }
                 set
                 {
@@ -437,10 +437,10 @@ namespace TemplatesDesigners {
                     "ForeignKey");
                 items.Add(fkItem);
 
-                DesignerActionItem autoWireItem = new DesignerActionPropertyItem(
+                DesignerActionItem previewItem = new DesignerActionPropertyItem(
                     "Preview", "Preview",
                     "Preview");
-                items.Add(autoWireItem);
+                items.Add(previewItem);
 
                 return items;
             }

@@ -5,7 +5,7 @@ using System.Drawing.Design;
 namespace TypeConverters
 {
     /// <summary>
-    /// Shows a TemplateValueHolder as its ViewName (the command text); any other value, null included, shows as an empty
+    /// Shows a TemplateValueHolder as its CommandText; any other value, null included, shows as an empty
     /// string.
     /// </summary>
     internal class StringValueConverter:
@@ -22,7 +22,7 @@ namespace TypeConverters
             {
                 if (value is DataSourceRequests.TemplateValueHolder)
                 {
-                    return ((DataSourceRequests.TemplateValueHolder)value).ViewName;
+                    return ((DataSourceRequests.TemplateValueHolder)value).CommandText;
                 }
                 return string.Empty;
             }

@@ -18,7 +18,7 @@ namespace Belbetix.SmartDBForms
 
         public override string GetDesignTimeHtml()
         {
-            ((SmartPager)ViewControl).DataBind();
+            ViewControl.DataBind();
             return base.GetDesignTimeHtml();
         }
 

@@ -150,9 +150,7 @@ namespace Design.DataSource
                 }
             }
 
-            string markup = base.GetDesignTimeHtml();
-            // now return the markup
-            return markup;
+            return base.GetDesignTimeHtml();
         }           
                    
         /// <summary>
@@ -171,9 +169,7 @@ namespace Design.DataSource
                 return null;
             }
 
-            DataSourceProviders.DataSourceProvider designerHelper = namingContainerDesigner as DataSourceProviders.DataSourceProvider;
-
-            return designerHelper;
+            return namingContainerDesigner as DataSourceProviders.DataSourceProvider;
         }
         
         #region IDataSourceProvider Members
@@ -182,16 +178,13 @@ namespace Design.DataSource
         /// Null outside a parent view designer; callers must check.
         /// </summary>
         IEnumerable IDataSourceProvider.GetResolvedSelectedDataSource() {
-            IEnumerable result = null;
-
             DataSourceProviders.DataSourceProvider designerHelper = GetParentDesigner();
             if (designerHelper==null) {
-                return result;
+                return null;
             }
 
 
-            result = designerHelper.GetItemsFromDataView();
-            return result;
+            return designerHelper.GetItemsFromDataView();
         }
 
         object IDataSourceProvider.GetSelectedDataSource()

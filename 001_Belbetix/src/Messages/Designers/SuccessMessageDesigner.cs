@@ -60,7 +60,7 @@ namespace Messages.Designers
 
             // TemplateControl and the skin are set before the explicit colours, so the theme's
             // skin cannot override them.
-            label.TemplateControl = (TemplateControl)OwnerPage;
+            label.TemplateControl = OwnerPage;
             label.ApplyStyleSheetSkin(OwnerPage);
             label.ID = "SuccessMessage";
             label.ForeColor = Color.Black;
