@@ -125,12 +125,12 @@ internal class WebHelper
 		{
 			return null;
 		}
-		string id = settingsSection.ErrorMessageRegExFilter;
-		if (string.IsNullOrEmpty(id))
+		string filter = settingsSection.ErrorMessageRegExFilter;
+		if (string.IsNullOrEmpty(filter))
 		{
 			return null;
 		}
-		return id;
+		return filter;
 		}
 
 		public static void SetResourceClassKey(string id)
@@ -374,17 +374,17 @@ internal class WebHelper
 		// Find out how many chars we need to encode
 		char[] numBuf = new char[6];
 		uint numBase = (uint)EncodingDigits.Length;
-		uint num3 = (uint)ch; 
+		uint remaining = (uint)ch; 
 		int bufIdx = numBuf.Length;
-		uint num4;
+		uint digit;
 		do
 		{
-			num4 = num3 % numBase;
-			num3 /= numBase;
+			digit = remaining % numBase;
+			remaining /= numBase;
 			// Digits are filled from the end of the buffer, so the most significant digit comes
 			// first.
-			numBuf[--bufIdx] = EncodingDigits[(int)num4]; 
-		} while (num3 > 0);
+			numBuf[--bufIdx] = EncodingDigits[(int)digit]; 
+		} while (remaining > 0);
 		int numCharCount = numBuf.Length - bufIdx;
 
 		StringBuilder sb = new StringBuilder(2 + numCharCount);
@@ -501,7 +501,7 @@ internal class WebHelper
 			string word_At = "at";
 			string stackTrace_InFileLineNoCol = "in {0}:line {1}:col {2}:il {3}";
 			const string stackTrace_InContext = "   {0} ";
-			const string stackTrace_ErrorInMethod = "<UnknownType>";
+			const string stackTrace_UnknownType = "<UnknownType>";
 			bool first = true;
 			StringBuilder sb = new StringBuilder(255);
 			for (int i = 0; i < st.FrameCount; i++)
@@ -563,7 +563,7 @@ internal class WebHelper
 							{
 								fFirstParam = false;
 							}
-							string typeName = stackTrace_ErrorInMethod; 
+							string typeName = stackTrace_UnknownType; 
 							if (pi[j].ParameterType != null)
 							{
 								typeName = pi[j].ParameterType.Name;

@@ -665,7 +665,7 @@ namespace Belbetix.CustomControls
                 "," + intYear + "," + intMonth + "," + intDay + "," + this.getDateFromString.ToString().ToLower(CultureInfo.InvariantCulture) + ",'" + this.FormatType.Replace("'", "") +
                 "'," + calendarVisibility.ToString(CultureInfo.InvariantCulture).ToLower() + ",'" + arUp + "','" + arDown + "'," + isDateEmpty.ToString(CultureInfo.InvariantCulture).ToLower() + "," +
                 this.normalisedFirstDayOfWeek().ToString(CultureInfo.InvariantCulture) + "," +
-                ((this.ReadOnly || !this.Enabled) ? "true" : "false").ToString().ToLower(CultureInfo.InvariantCulture) +
+                ((this.ReadOnly || !this.Enabled) ? "true" : "false") +
                 ",new Array(" + GetMonths() + "),new Array(" + GetDaysOfTheWeek(true) + "),new Array(" + GetDaysOfTheWeek(false) + "));" +
                 "\r\n                " + this.CleanControlIdForCss() + "Class.renderDays();\r\n",
                 true);
@@ -755,9 +755,9 @@ namespace Belbetix.CustomControls
             for (int i = 0; i < 7; i++)
             {
                 if (abbreviated == true)
-                    jsColl += "\"" + this.cultureInfo.DateTimeFormat.AbbreviatedDayNames[i].ToString() + "\"";
+                    jsColl += "\"" + this.cultureInfo.DateTimeFormat.AbbreviatedDayNames[i] + "\"";
                 else
-                    jsColl += "\"" + this.cultureInfo.DateTimeFormat.DayNames[i].ToString() + "\"";
+                    jsColl += "\"" + this.cultureInfo.DateTimeFormat.DayNames[i] + "\"";
                 if (i != 6) { jsColl += ","; }
             }
             return jsColl;

@@ -110,7 +110,7 @@ Belbetix_DateControl.prototype.isSameDay = function (a, b) {
 };
 
 Belbetix_DateControl.prototype.renderDays = function () {
-    var self = this, name = this.id + 'Class';
+    var name = this.id + 'Class';
     this.divHeader.innerHTML = "<span class='" + this.cssClass('header') + "' style='cursor:pointer' onclick='"
         + name + ".showMonths();'>" + this.monthNames[this.month] + "</span> <span class='" + this.cssClass('header')
         + "' style='cursor:pointer' onclick='" + name + ".showYears(" + this.year + ");'>" + this.year + "</span>";

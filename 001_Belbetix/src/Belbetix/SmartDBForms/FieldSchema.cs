@@ -59,7 +59,7 @@ namespace Belbetix.SmartDBForms
 					else
 					{
 						// Find the relation w/o any additional information just by locating a relation containing the column
-						bool breakValues = false;
+						bool bFound = false;
 						foreach (DataRelation r in dataColumn.Table.ParentRelations)
 						{
 							foreach (DataColumn column in r.ChildColumns)
@@ -67,12 +67,12 @@ namespace Belbetix.SmartDBForms
 								if (column == m_dataColumn)
 								{
 									m_relation = r;
-									breakValues = true;
+									bFound = true;
 								}
-								if (breakValues)
+								if (bFound)
 									break;
 							}
-							if (breakValues)
+							if (bFound)
 								break;
 						}
 					}
@@ -707,9 +707,9 @@ namespace Belbetix.SmartDBForms
 		/// <summary>
 		/// Overrides the caption of the column (used by Integrated Designers and Code Generator)
 		/// </summary>
-		internal void SetCaptionOverride(string id)
+		internal void SetCaptionOverride(string sCaption)
 		{
-			m_sCaption = id;
+			m_sCaption = sCaption;
 		}
 
 		internal void SetCaptionKey(string localizedCaptionKey)
@@ -742,9 +742,9 @@ namespace Belbetix.SmartDBForms
 		/// Overrides the description of the column (used by Integrated Designers and Code Generator)
 		/// </summary>
 
-		internal void SetDescriptionOverride(string id)
+		internal void SetDescriptionOverride(string sDescription)
 		{
-			m_sDescription = id;
+			m_sDescription = sDescription;
 		}
 
 		internal void SetLocalizedDescriptionKeyInternalUseOnly(string localizedDescriptionKey)
@@ -948,7 +948,7 @@ namespace Belbetix.SmartDBForms
 			{
 				
 				object value = this.ViewState["Name"];
-				if (value == (object)null) return string.Empty;
+				if (value == null) return string.Empty;
 				return (string)value;
 			}
 			set

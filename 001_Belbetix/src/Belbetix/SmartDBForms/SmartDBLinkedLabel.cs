@@ -319,9 +319,7 @@ namespace Belbetix.SmartDBForms
             IDictionary dicLabels = page.Items [RegistrationKey] as IDictionary;
             if (dicLabels == null) return null;
 
-            IList registeredControlLabels = dicLabels [forID] as IList;
-
-            return registeredControlLabels;
+            return dicLabels [forID] as IList;
         }
         #endregion
 

@@ -1093,8 +1093,7 @@ namespace Belbetix.SmartDBForms
 		/// </summary>
 		private static int GetGroupIndex(int pageIndex, int visiblePageNumbers)
 		{
-			int groupIndex = pageIndex / visiblePageNumbers;
-            return groupIndex;
+			return pageIndex / visiblePageNumbers;
 		}
 		#endregion
 

@@ -86,9 +86,7 @@ namespace Belbetix.SmartDBForms.Configuration
 		{
 			get
 			{
-				string value = this[ResourceClassKeyProperty] as string;  // value will be an empty string if the attribute doesn't exist
-
-				return value;
+				return this[ResourceClassKeyProperty] as string;  // value will be an empty string if the attribute doesn't exist
 			}
 			set
 			{
@@ -104,9 +102,7 @@ namespace Belbetix.SmartDBForms.Configuration
         {
             get
             {
-                string value = this[ErrorMessageRegExFilterProperty] as string;  // value will be an empty string if the attribute doesn't exist
-
-                return value;
+                return this[ErrorMessageRegExFilterProperty] as string;  // value will be an empty string if the attribute doesn't exist
             }
             set
             {

@@ -121,8 +121,8 @@ namespace Belbetix.SmartDBForms.DataSource
                     GetDefaultView().suppressViewChanged = true;
                 }
 
-                SelectParameters.UpdateValues(Context, (Control)this);
-                FilterParameters.UpdateValues(Context, (Control)this);
+                SelectParameters.UpdateValues(Context, this);
+                FilterParameters.UpdateValues(Context, this);
 
                 // Resumed only in the same non-postback case where it was suspended, so the flag
                 // is never left set.

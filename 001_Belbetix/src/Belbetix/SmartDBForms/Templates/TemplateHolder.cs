@@ -347,9 +347,7 @@ namespace Belbetix.SmartDBForms.Templates
         Control GetContainingControl()
         {
 
-            Control containingControl = this.Parent;
-
-            return containingControl;
+            return this.Parent;
         }
 
         /// <summary>

@@ -81,14 +81,14 @@ namespace Belbetix.SmartDBForms.Templates
         /// </summary>
         protected short TabIndex(short relativeTabIndex)
         {
-            short limit = DataBindItem.StartTabIndex;
-            if (limit == 0)
+            short startTabIndex = DataBindItem.StartTabIndex;
+            if (startTabIndex == 0)
             {
                 return 0;
             }
-            else if (limit < 0)
+            else if (startTabIndex < 0)
             {
-                return limit;
+                return startTabIndex;
             }
 
             if (relativeTabIndex < 0)
@@ -96,7 +96,7 @@ namespace Belbetix.SmartDBForms.Templates
                 return relativeTabIndex;
             }
             // The cast to short can wrap when the sum is above 32767.
-            return (short)(limit + relativeTabIndex);
+            return (short)(startTabIndex + relativeTabIndex);
         }
 
         /// <summary>
@@ -205,14 +205,14 @@ namespace Belbetix.SmartDBForms.Templates
         /// </summary>
         private ITemplateSelector GetTemplateSelector()
         {
-            ITemplateSelector toolINameCreator = null;
+            ITemplateSelector templateSelector = null;
 
             if (Page != null)
             {
-                toolINameCreator = Page.Items[c_TemplateSelector] as ITemplateSelector;
+                templateSelector = Page.Items[c_TemplateSelector] as ITemplateSelector;
             }
 
-            if (toolINameCreator == null)
+            if (templateSelector == null)
             {
                 if (Page == null || !Page.Items.Contains(c_TemplateSelector))
                 {
@@ -248,18 +248,18 @@ namespace Belbetix.SmartDBForms.Templates
                                 throw new HttpException(AppRelativeVirtualPath + ". The type " + strTemplateCreator + " does not implement the " + typeof(ITemplateSelector).FullName + " interface");
                             }
 
-                            toolINameCreator = (ITemplateSelector)o;
+                            templateSelector = (ITemplateSelector)o;
                         }
                     }
 
                     if (Page != null)
                     {
-                        Page.Items[c_TemplateSelector] = toolINameCreator;
+                        Page.Items[c_TemplateSelector] = templateSelector;
                     }
                 }
             }
 
-            return toolINameCreator;
+            return templateSelector;
         }
 
         protected override void OnInit(EventArgs e)

@@ -80,8 +80,7 @@ namespace Belbetix.SmartDBForms.Tools
 							//Rename the Javascript
 							string ret = match.Value;
 							string js_group = js.Value;
-							string replacement = ret.Replace(js_group, js_group + "_");
-							return replacement;
+							return ret.Replace(js_group, js_group + "_");
 						}
 						Group evt = match.Groups["evt"];
 						if (evt != null && evt.Success)
@@ -89,8 +88,7 @@ namespace Belbetix.SmartDBForms.Tools
 							//Rename the Event handler
 							string ret = match.Value;
 							string evt_group = evt.Value;
-							string replacement = ret.Replace(evt_group, evt_group + "_");
-							return replacement;
+							return ret.Replace(evt_group, evt_group + "_");
 						}
 
 						return match.Value;
